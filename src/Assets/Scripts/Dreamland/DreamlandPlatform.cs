@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DreamlandPlatform : MonoBehaviour 
+{
+	public DreamlandPlatform left;
+	public DreamlandPlatform right;
+}

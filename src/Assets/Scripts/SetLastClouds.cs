@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SetLastClouds : MonoBehaviour
+{
+	public int lastCloud = -1;
+
+	void OnEnable()
+	{
+		Overveil.lastClouds = lastCloud;
+	}
+}
