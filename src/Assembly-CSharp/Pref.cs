@@ -15,7 +15,7 @@ public class Pref {
         Local,
         Lower,
 		SpecialUnlock,
-		Server
+		Server, Maximize = Greater
     }
 
 	public virtual void Save() {

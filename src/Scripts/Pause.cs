@@ -17,7 +17,7 @@ public class Pause : MonoBehaviour
 		paused = true;
 		Time.timeScale = 0;
 
-		MelvovexAudioSound[] available = MelvovexAudio.instance.data.sounds;
+		MelvovexAudioSound[] available = MelvovexAudio.instance.data.sounds.ToArray();
 		MelvovexAudioSound freq1 = available[9];
 		MelvovexAudioSound freq2 = available[30];
 		for(int i=0;i<MelvovexAudio.instance.sounds.Count;i++)

@@ -176,7 +176,7 @@ public class OnlineConfig
 	public Dictionary<string, string> values;
 	public float time;
 
-	public string GetString(string _id, string _default)
+	public string GetString(string _id, string _default = "")
 	{
 		if(!values.ContainsKey(_id))
 		{
@@ -188,7 +188,7 @@ public class OnlineConfig
 		}
 	}
 	
-	public int GetInt(string _id, int _default)
+	public int GetInt(string _id, int _default = 0)
 	{
 		if(!values.ContainsKey(_id))
 		{
@@ -207,7 +207,7 @@ public class OnlineConfig
 			}
 		}
 	}
-	public bool GetBool(string _id, bool _default)
+	public bool GetBool(string _id, bool _default = false)
 	{
 		if(!values.ContainsKey(_id))
 		{

@@ -51,7 +51,7 @@ public static class Localization{
 		}
 	}
 
-	public static string GetText(string _index, int _id, bool _plural = false){
+	public static string GetText(string _index, int _id = 0, bool _plural = false){
 		if (texts == null)
 			Initialize();
 

@@ -181,7 +181,7 @@ public class Unlock : MonoBehaviour {
 
 		if ((sequence.petGiven == 9 && !SaveCentral.GetBool("deer_prize")) || (sequence.petGiven == 74 && !SaveCentral.GetBool("treasure_prize"))) {
 			givenCoins += 1000;
-			SaveCentral.SetBool(sequence.petGiven == 9 ? "deer_prize" : "treasure_prize", false, false);
+			SaveCentral.SetBool(sequence.petGiven == 9 ? "deer_prize" : "treasure_prize", true, false);
 		}
 		if (sequence.petGiven == Control.characterIndex.content && sequence.newpet)
 		{
@@ -299,7 +299,7 @@ public class Unlock : MonoBehaviour {
 			GameOverIAP,
 			GameOver,
 			SplashSS,
-			CloudSequence
+			CloudSequence, DailyRewards
 		}
 
 		public Origin origin;

@@ -80,7 +80,7 @@ public class Control : MonoBehaviour
 	public float jumpSequence;
 	
 	long gameStartTime;
-	public int lastScore
+	public PrefInt lastScore
 	{
 		get
 		{

@@ -116,7 +116,7 @@ public ParticleSystem moneyParticles;
         Unlock,
         Purchased,
         EndGame,
-		Store
+		Store, DREAMLANDDAILY, DREAMLAND = DreamLand
     }
 
     public void DoStart()

@@ -55,7 +55,7 @@ public class Character : MonoBehaviour {
 		
 	}
 	
-	public void ExternSet(float _eyes, float _mouth) {		
+	public void ExternSet(float _eyes = 0, float _mouth = 0) {		
 		if (_eyes >= 0){
 			hEyes = _eyes;
 		}

@@ -81,28 +81,28 @@ public static class GCenter {
 			"LEADERBOARD_ID_GENERAL"
 		};
 
-		if (SaveCentral.GetInt("sub_recordNova", 1) < Purchases.unlocked.prefs[27].content) {
+		if (SaveCentral.GetInt("sub_recordNova") < Purchases.unlocked.prefs[27].content) {
 			Social.ReportScore(Purchases.unlocked.prefs[27].content, boards[0], (success) => {
 				if (success)
 					SaveCentral.SetInt("sub_recordNova", Purchases.unlocked.prefs[27].content, false);
 			});
 		}
-		if (SaveCentral.GetInt("sub_recordRug", 1) < Purchases.unlocked.prefs[17].content) {
+		if (SaveCentral.GetInt("sub_recordRug") < Purchases.unlocked.prefs[17].content) {
 			Social.ReportScore(Purchases.unlocked.prefs[17].content, boards[1], (success) => {
 				if (success)
 					SaveCentral.SetInt("sub_recordRug", Purchases.unlocked.prefs[17].content, false);
 			});
 		}
-		if (SaveCentral.GetInt("sub_recordHypno", 1) < Purchases.unlocked.prefs[77].content) {
+		if (SaveCentral.GetInt("sub_recordHypno") < Purchases.unlocked.prefs[77].content) {
 			Social.ReportScore(Purchases.unlocked.prefs[77].content, boards[2], (success) => {
 				if (success)
 					SaveCentral.SetInt("sub_recordHypno", Purchases.unlocked.prefs[77].content, false);
 			});
 		}
-		if (SaveCentral.GetInt("sub_record", 1) < SaveCentral.GetInt("record", 1)) {
-			Social.ReportScore(SaveCentral.GetInt("record", 1), boards[3], (success) => {
+		if (SaveCentral.GetInt("sub_record") < SaveCentral.GetInt("record")) {
+			Social.ReportScore(SaveCentral.GetInt("record"), boards[3], (success) => {
 				if (success)
-					SaveCentral.SetInt("sub_record", SaveCentral.GetInt("record", 1), false);
+					SaveCentral.SetInt("sub_record", SaveCentral.GetInt("record"), false);
 			});
 		}
 	}

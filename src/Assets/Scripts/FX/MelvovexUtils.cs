@@ -1,0 +1,3 @@
+namespace MelvovexUtils {
+	public static class Utils {}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Poolice_Instance
+{
+	public GameObject instance;
+	public StepInstance stepInstance;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public static class Fireball1 {
+	public static Vector3 movement;
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Hop.Tests
+{
+	// Runs the start in-process, in a fresh load context each time so every static of the game and the engine is new.
+	public static class Game
+	{
+		class Context : AssemblyLoadContext
+		{
+			public Context() : base(true) { }
+			protected override Assembly Load(AssemblyName name)
+			{
+				if (name.Name != "Hop" && name.Name != "Stubs") return null;
+				return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
+			}
+		}
+
+		public static string NewFolder()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "hop-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		// Plays the commands and returns what the start printed. HOP_DATA is a fresh folder unless env names one.
+		public static string Play(string commands, Dictionary<string, string> env = null, Action<Assembly> beforeRun = null)
+		{
+			var vars = new Dictionary<string, string> { { "HOP_DATA", NewFolder() }, { "HOP_ACCOUNTS", NewFolder() }, { "HOP_SEED", "1" } };
+			if (env != null) foreach (var kv in env) vars[kv.Key] = kv.Value;
+			var saved = new Dictionary<string, string>();
+			foreach (var kv in vars) { saved[kv.Key] = Environment.GetEnvironmentVariable(kv.Key); Environment.SetEnvironmentVariable(kv.Key, kv.Value); }
+			var context = new Context();
+			try
+			{
+				Assembly hop = context.LoadFromAssemblyName(new AssemblyName("Hop"));
+				beforeRun?.Invoke(context.LoadFromAssemblyName(new AssemblyName("Stubs")));
+				var output = new StringWriter();
+				MethodInfo run = hop.GetType("Hop.Player.Program").GetMethod("Run");
+				try { Assert.Equal(0, (int)run.Invoke(null, new object[] { new StringReader(commands), output })); }
+				catch (TargetInvocationException e) { throw new Exception("the start threw; it printed:\n" + output, e.InnerException); }
+				return output.ToString();
+			}
+			finally
+			{
+				context.Unload();
+				foreach (var kv in saved) Environment.SetEnvironmentVariable(kv.Key, kv.Value);
+			}
+		}
+
+		// The screen printed after the last command.
+		public static string Last(string output)
+		{
+			int i = output.LastIndexOf("\n> ");
+			return i < 0 ? output : output.Substring(i + 1);
+		}
+	}
+}
