@@ -7,12 +7,15 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool playOnAwake = true, loop, mute;
-		public float volume = 1, pitch = 1, panStereo;
-		bool playing;
+		public float pitch = 1, panStereo;
+		float level = 1;
+		bool playing, heard;
 		public bool isPlaying { get { return playing; } }
+		// A playing clip is heard once its volume rises above 0 (music that fades in, options loaded later).
+		public float volume { get { return level; } set { level = value; if (playing && !heard) Play(); } }
 
-		static void Heard(AudioClip c, float v) { if (c != null && v > 0) EngineHost.Report("sound: " + c.name); }
-		public void Play() { playing = true; if (!mute) Heard(clip, volume); }
+		static bool Heard(AudioClip c, float v) { if (c == null || v <= 0) return false; EngineHost.Report("sound: " + c.name); return true; }
+		public void Play() { playing = true; heard = !mute && Heard(clip, level); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { if (!mute) Heard(c, volume * volumeScale); }
 		public void Pause() { playing = false; }
 		public void UnPause() { playing = true; }
