@@ -121,8 +121,8 @@ public static partial class Scene
 		s.petCount = Txt("petCount", t);
 		s.desc1 = Txt("desc1", t);
 		s.desc2 = Txt("desc2", t);
-		s.price = Txt("price", t);
 		s.buy = Btn("Purchase", t, s.Purchase).gameObject;
+		s.price = Txt("price", s.buy.transform);
 		s.play = Btn("Play", t, s.Play).gameObject;
 		s.share = Btn("Share", t, s.Share).gameObject;
 		s.url = Btn("UrlClick", t, s.UrlClick).gameObject;
@@ -171,7 +171,7 @@ public static partial class Scene
 		GameObject g = Overlay("options", 11, out t);
 		Options o = Add<Options>(g);
 		Local(Txt("title", t), 3);
-		o.languagesT = new OptionsTiraja[] { OTiraja(Btn("Language0", t, () => o.Language(0))), OTiraja(Btn("Language1", t, () => o.Language(1))) };
+		o.languagesT = new OptionsTiraja[] { OTiraja(Btn("Language0", t, () => Options.instance.Language(0))), OTiraja(Btn("Language1", t, () => Options.instance.Language(1))) };
 		o.soundT = OTiraja(Btn("Sound", t, o.Sound));
 		o.musicT = OTiraja(Btn("Music", t, o.Music));
 		o.connectedT = OTiraja(Btn("GCenterButton", Ui("connect", t).transform, o.GCenterButton));

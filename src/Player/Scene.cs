@@ -313,7 +313,7 @@ public static partial class Scene
 		return tira;
 	}
 	static GameObject Child(Tiraja t, string name) { return Ui(name, t.transform); }
-	static Text Parented(Tiraja t, string name) { return Txt(name, Ui(name + "Box", t.transform).transform); }
+	static Text Parented(GameObject g, string name) { return Txt(name, Ui(name + "Box", g.transform).transform); }
 
 	static TirajasControl BuildTirajas(Transform t)
 	{
@@ -323,21 +323,27 @@ public static partial class Scene
 		Tiraja_Publi pu = Strip<Tiraja_Publi>(p, 0);
 		pu.propose = Child(pu, "propose");
 		pu.earned = Child(pu, "earned");
+		Local(Txt("watch", pu.propose.transform), 44);
+		Local(Txt("thanks", pu.earned.transform), 46);
 		pu.coins1 = Txt("coins1", pu.transform);
 		Tiraja_Pinata pi = Strip<Tiraja_Pinata>(p, 1);
 		pi.pinata = Child(pi, "pinata");
 		pi.daily = Child(pi, "daily");
 		pi.gift = Child(pi, "gift");
 		pi.questOngoing = Txt("questOngoing", pi.daily.transform);
-		pi.questReward = Parented(pi, "questReward");
+		pi.questReward = Parented(pi.daily, "questReward");
 		pi.questRewardStrike = Txt("questRewardStrike", pi.daily.transform);
-		pi.questAnnounceTime = Parented(pi, "questAnnounceTime");
-		pi.giftTime = Parented(pi, "giftTime");
-		pi.giftReward = Parented(pi, "giftReward");
+		pi.questAnnounceTime = Parented(pi.daily, "questAnnounceTime");
+		pi.giftTime = Parented(pi.gift, "giftTime");
+		pi.giftReward = Parented(pi.gift, "giftReward");
+		Local(pi.giftReward, 35);
+		Local(Txt("hit", pi.pinata.transform), 43);
 		Tiraja_Dreamland dr = Strip<Tiraja_Dreamland>(p, 2);
-		dr.left = Txt("left", dr.transform);
 		dr.goes = Child(dr, "goes");
 		dr.countdown = Child(dr, "countdown");
+		dr.left = Txt("left", dr.countdown.transform);
+		Local(Txt("goesText", dr.goes.transform), 48);
+		Local(Txt("toGo", dr.countdown.transform), 49);
 		Tiraja_Try tr = Strip<Tiraja_Try>(p, 3);
 		tr.tname = Txt("tname", tr.transform);
 		Tiraja_Store st = Strip<Tiraja_Store>(p, 4);
@@ -349,8 +355,8 @@ public static partial class Scene
 		iap.anchor = Child(iap, "anchor").transform;
 		iap.tname = Txt("tname", iap.transform);
 		iap.price = Txt("price", iap.transform);
-		iap.buyButton = Child(iap, "buyButton");
-		iap.playButton = Child(iap, "playButton");
+		iap.buyButton = Btn("buyButton", iap.transform, iap.DoClick).gameObject;
+		iap.playButton = Btn("PressPlay", iap.transform, iap.PressPlay).gameObject;
 		Tiraja_Bonus bo = Strip<Tiraja_Bonus>(p, 6);
 		bo.tex = Txt("tex", bo.transform);
 		bo.earned = Child(bo, "earned");

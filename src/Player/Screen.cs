@@ -26,6 +26,8 @@ namespace Hop.Player
 				if (!go.activeInHierarchy) continue;
 				Text t = go.GetComponent<Text>();
 				if (t != null && t.enabled && !string.IsNullOrEmpty(t.text) && t.color.a > 0f) o.WriteLine(go.name + ": " + t.text.Replace("\n", " / "));
+				SpriteRenderer r = go.GetComponent<SpriteRenderer>();
+				if (r != null && r.sprite != null && go.name.EndsWith("Text")) o.WriteLine(go.name + ": " + r.sprite.name);
 				Button b = go.GetComponent<Button>();
 				if (b != null && b.enabled && b.interactable) buttons.Append("[" + go.name + "] ");
 			}

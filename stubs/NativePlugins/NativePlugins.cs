@@ -26,7 +26,7 @@ namespace VoxelBusters.NativePlugins
 		public void ShowView(ShareSheet sheet, SharingCompletion completion)
 		{
 			EngineHost.Report("share: " + sheet.Text + (sheet.screenshot ? " (screenshot)" : ""));
-			EngineHost.Later(() => completion(eShareResult.CLOSED));
+			EngineHost.Later(() => { EngineHost.Report("share: closed"); completion(eShareResult.CLOSED); });
 		}
 	}
 }

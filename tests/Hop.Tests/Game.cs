@@ -30,7 +30,8 @@ namespace Hop.Tests
 		}
 
 		// Plays the commands and returns what the start printed. HOP_DATA is a fresh folder unless env names one.
-		public static string Play(string commands, Dictionary<string, string> env = null, Action<Assembly> beforeRun = null)
+		// beforeRun gets the stand-ins' assembly (Stubs), afterRun the game's (Hop), both of this run's context.
+		public static string Play(string commands, Dictionary<string, string> env = null, Action<Assembly> beforeRun = null, Action<Assembly> afterRun = null)
 		{
 			var vars = new Dictionary<string, string> { { "HOP_DATA", NewFolder() }, { "HOP_ACCOUNTS", NewFolder() }, { "HOP_SEED", "1" } };
 			if (env != null) foreach (var kv in env) vars[kv.Key] = kv.Value;
@@ -45,6 +46,7 @@ namespace Hop.Tests
 				MethodInfo run = hop.GetType("Hop.Player.Program").GetMethod("Run");
 				try { Assert.Equal(0, (int)run.Invoke(null, new object[] { new StringReader(commands), output })); }
 				catch (TargetInvocationException e) { throw new Exception("the start threw; it printed:\n" + output, e.InnerException); }
+				afterRun?.Invoke(hop);
 				return output.ToString();
 			}
 			finally
@@ -59,6 +61,19 @@ namespace Hop.Tests
 		{
 			int i = output.LastIndexOf("\n> ");
 			return i < 0 ? output : output.Substring(i + 1);
+		}
+
+		// What was printed after each command, in order ("> command" first).
+		public static string[] Screens(string output)
+		{
+			return ("\n" + output).Split("\n> ", StringSplitOptions.RemoveEmptyEntries);
+		}
+
+		// A saved preference of the game (SaveCentral's), read after the run.
+		public static object Saved(Assembly hop, string key)
+		{
+			object pref = hop.GetType("SaveCentral").GetMethod("GetPref").Invoke(null, new object[] { key });
+			return pref.GetType().GetProperty("content").GetValue(pref);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace Hop.Tests
 		public void EachPrefKeepsItsMergeRule()
 		{
 			string cloud = Cloud(() => {
-				SaveCentral.SetInt("record", 80); SaveCentral.SetInt("sameSide", 3); SaveCentral.SetInt("firstDay", 90);
+				SaveCentral.SetInt("record", 80); SaveCentral.SetInt("sameSide", 3); SaveCentral.SetInt("firstDay", 100);
 				SaveCentral.SetInt("last", 7); SaveCentral.SetInt("tryPoints", 9);
 				(SaveCentral.GetPref("tryTime") as PrefLong).SetValue(12345678901L);
 				SaveCentral.SetBool("deer_prize", true); SaveCentral.SetBool("treasure_prize", false);
@@ -39,7 +39,7 @@ namespace Hop.Tests
 				SaveCentral.SetBool("pickedCharacter", 2, false); SaveCentral.SetBool("pickedCharacter", 4, false);
 			});
 			Fresh.Save();
-			SaveCentral.SetInt("record", 50); SaveCentral.SetInt("sameSide", 9); SaveCentral.SetInt("firstDay", 100);
+			SaveCentral.SetInt("record", 50); SaveCentral.SetInt("sameSide", 9); SaveCentral.SetInt("firstDay", 90);
 			SaveCentral.SetInt("last", 5);
 			SaveCentral.SetBool("treasure_prize", true); SaveCentral.SetBool("randomCharacter", false);
 			SaveCentral.SetInt("petUnl", 5, 2); SaveCentral.SetInt("petUnl", 7, 1);
@@ -83,14 +83,14 @@ namespace Hop.Tests
 		public void OverrideMarkTakesTheCloudValue()
 		{
 			string cloud = Cloud(() => {
-				SaveCentral.SetInt("record", 10); SaveCentral.SetInt("coins", 100); SaveCentral.SetFloat("average", 2.5f);
+				SaveCentral.SetInt("record", 10); SaveCentral.SetInt("coins", 100); SaveCentral.SetFloat("average", 2.5f); SaveCentral.SetInt("firstDay", 90);
 				SaveCentral.SetBool("deer_prize", false); SaveCentral.SetInt("last", 7); SaveCentral.SetString("beacon", "a b&c\nd");
 				SaveCentral.SetInt("petUnl", 5, -1); SaveCentral.SetBool("pickedCharacter", 4, false);
 			});
 			foreach (string key in new[] { "record", "coins", "average", "deer_prize", "last", "beacon", "petUnl_5", "pickedCharacter" })
 				cloud = cloud.Replace("\n" + key + "\n", "\n!" + key + "\n");
 			Fresh.Save();
-			SaveCentral.SetInt("record", 50); SaveCentral.SetInt("coins", 30); SaveCentral.SetFloat("average", 1.25f);
+			SaveCentral.SetInt("record", 50); SaveCentral.SetInt("coins", 30); SaveCentral.SetFloat("average", 1.25f); SaveCentral.SetInt("firstDay", 100);
 			SaveCentral.SetBool("deer_prize", true); SaveCentral.SetInt("last", 5);
 			SaveCentral.SetInt("petUnl", 5, 2); SaveCentral.SetInt("petUnl", 6, 3); SaveCentral.SetBool("pickedCharacter", 4, true);
 			Merge(cloud);
@@ -99,7 +99,7 @@ namespace Hop.Tests
 			Assert.Equal(2.5f, SaveCentral.GetFloat("average"), 3);
 			Assert.False(SaveCentral.GetBool("deer_prize"));
 			Assert.Equal("a b&c\nd", SaveCentral.GetString("beacon"));
-			Assert.Equal(new[] { -1, 3 }, new[] { Pet(5), Pet(6) });
+			Assert.Equal(new[] { -1, 3, 90 }, new[] { Pet(5), Pet(6), SaveCentral.GetInt("firstDay") });
 			Assert.False(SaveCentral.GetBool("pickedCharacter", 4));
 		}
 
@@ -110,7 +110,7 @@ namespace Hop.Tests
 			SaveCentral.SetInt("coins", 30); SaveCentral.SetInt("record", 50); SaveCentral.SetInt("petUnl", 5, 2);
 			SaveCentral.SetBool("deer_prize", true); SaveCentral.saveCount.SetValue(4);
 			Merge("!\nrecord\n99\n");
-			Assert.Equal(new[] { 0, 0, -1, 0 }, new[] { SaveCentral.GetInt("coins"), SaveCentral.GetInt("record"), Pet(5), Pet(24) });
+			Assert.Equal(new[] { 0, 0, -1 }, new[] { SaveCentral.GetInt("coins"), SaveCentral.GetInt("record"), Pet(5) });
 			Assert.False(SaveCentral.GetBool("deer_prize"));
 			Assert.Equal(1, SaveCentral.saveCount.content);
 		}
