@@ -188,10 +188,10 @@ public static partial class Scene
 		GameObject g = Overlay("credits", 12, out t);
 		Credits c = Add<Credits>(g);
 		c.cgroup = Add<CanvasGroup>(g);
-		c.sRect = Add<ScrollRect>(Ui("scroll", t));
+		c.sRect = Add<ScrollRect>(Ui("scroll", t, true, 540, 1280));
 		GameObject content = Ui("content", c.sRect.transform, true, 540, 2000);
 		c.sRect.content = Rt(content);
-		c.rt = Rt(content);
+		c.rt = Rt(c.sRect.gameObject);
 		c.hideSpace = Add<LayoutElement>(Ui("hideSpace", content.transform));
 		c.header = new RectTransform[] { Rt(Txt("header", content.transform, "HOP").gameObject) };
 		c.logoRenderer = Add<MeshRenderer>(Go("logo", t));

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in: signs in as the player named by HOP_PLAYER (refused without it);
-// scores (best per board) and achievement progress are kept in playgames.txt in the save folder.
+// scores (best per board) and achievement progress are kept in playgames.txt in the save folder; an achievement reaching 100% pops up.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,7 +75,12 @@ namespace GooglePlayGames
 		}
 
 		public void ReportScore(long score, string board, Action<bool> callback) { Keep("score " + board, score, callback); }
-		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Keep("achievement " + achievementID, progress, callback); }
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			double old;
+			if (localUser.authenticated && progress >= 100 && !(Load().TryGetValue("achievement " + achievementID, out old) && old >= 100)) EngineHost.Report("achievement unlocked: " + achievementID);
+			Keep("achievement " + achievementID, progress, callback);
+		}
 
 		public void ShowLeaderboardUI()
 		{

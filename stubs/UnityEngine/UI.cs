@@ -46,7 +46,13 @@ namespace UnityEngine.UI
 	public class ScrollRect : UIBehaviour
 	{
 		public RectTransform content;
-		public float verticalNormalizedPosition;
+		// 1 at the top, 0 once the content has scrolled its height less the view's.
+		float range { get { RectTransform view = transform as RectTransform; return content.sizeDelta.y - (view != null ? view.sizeDelta.y : 0); } }
+		public float verticalNormalizedPosition
+		{
+			get { return range <= 0 ? 0 : 1 - content.anchoredPosition.y / range; }
+			set { content.anchoredPosition = new Vector2(content.anchoredPosition.x, (1 - value) * range); }
+		}
 	}
 }
 

@@ -38,9 +38,9 @@ public static class GCenter {
 				id = Social.localUser.id;
 				CloudSave.Connected();
 
-				RecheckScores();
-
 				logged = true;
+
+				RecheckScores();
 				if (logAction != null) {
 					logAction();
 					logAction = null;
