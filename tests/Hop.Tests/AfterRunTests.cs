@@ -136,13 +136,14 @@ namespace Hop.Tests
 		}
 
 		[Fact]
-		public void PaidSoldPetThrowsItsPrizeCoins()
+		public void PaidPetOnTrialPaysItsPrizeAndTheBonus()
 		{
-			string o = Game.Play(Run + "tap buyButton\nwait 4\ntap Collect\n", null,
-				s => s.GetType("UnityEngine.Purchasing.BillingStandIn").GetMethod("MarkPaid").Invoke(null, new object[] { "com.example.hop.pet9" }));
-			Assert.Contains("namet2: Deer\nname2: NEW!", After(o, "wait 4", 2));
-			Assert.Contains("[Collect]", After(o, "wait 4", 2));
-			Assert.Contains("money: 1000", Game.Last(o));
+			const string run = "right\nleft\nright\nleft\nright\nwait 3\n";
+			string o = Game.Play("wait 5\n" + run + "tap Tiraja_Try\nwait 3\n" + run + "wait 20\ntap buyButton\nwait 4\ntap Collect\n", null,
+				s => s.GetType("UnityEngine.Purchasing.BillingStandIn").GetMethod("MarkPaid").Invoke(null, new object[] { "com.example.hop.pet74" }));
+			Assert.Contains("tname: I'm Dragon\nprice: 2,99 €\ntex: Unlock this pet and get 250", After(o, "wait 20"));
+			Assert.Contains("namet2: Dragon\nname2: NEW!", After(o, "wait 4"));
+			Assert.Contains("money: 1500", Game.Last(o)); // 1000 first-unlock prize, and the bonus doubled by pet 74 itself
 		}
 
 		[Fact]

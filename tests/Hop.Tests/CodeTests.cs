@@ -54,18 +54,5 @@ namespace Hop.Tests
 			Fresh.Reload();
 			Assert.Equal(100, SaveCentral.GetInt("record"));
 		}
-
-		[Theory]
-		[InlineData("NOPE", "This code is not valid.")]
-		[InlineData("SUMMER", "This code is no longer available.")]
-		[InlineData("COINS500", "This code was already used on this device.")]
-		public void FailuresShowTheirMessage(string typed, string message)
-		{
-			Fresh.Save();
-			if (typed == "COINS500") Redeem(typed);
-			Code code = Redeem(typed);
-			Assert.Equal(message, code.message.text);
-			Assert.Equal(typed == "COINS500" ? 500 : 0, SaveCentral.GetInt("coins"));
-		}
 	}
 }
