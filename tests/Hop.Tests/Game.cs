@@ -69,6 +69,33 @@ namespace Hop.Tests
 			return ("\n" + output).Split("\n> ", StringSplitOptions.RemoveEmptyEntries);
 		}
 
+		// The screen printed after the nth time that command was given.
+		public static string After(string output, string command, int nth = 1)
+		{
+			int at = -1;
+			for (int i = 0; i < nth; i++) at = output.IndexOf("> " + command + "\n", at + 1);
+			Assert.True(at >= 0, "no command " + command);
+			int end = output.IndexOf("\n> ", at + 1);
+			return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+		}
+
+		// A save prepared as the game writes it (SecurePlayerPrefs over PlayerPrefs), before the start reads it.
+		public static Action<Assembly> Save(params (string key, long value)[] values)
+		{
+			return stubs =>
+			{
+				MethodInfo set = stubs.GetType("SecPlayerPrefs.SecurePlayerPrefs").GetMethod("SetLong");
+				foreach (var v in values) set.Invoke(null, new object[] { v.key, v.value });
+				stubs.GetType("UnityEngine.PlayerPrefs").GetMethod("Save").Invoke(null, null);
+			};
+		}
+
+		// The billing stand-in told, by the test alone, that this product is paid.
+		public static Action<Assembly> Paid(string product)
+		{
+			return stubs => stubs.GetType("UnityEngine.Purchasing.BillingStandIn").GetMethod("MarkPaid").Invoke(null, new object[] { product });
+		}
+
 		// A saved preference of the game (SaveCentral's), read after the run.
 		public static object Saved(Assembly hop, string key)
 		{

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text.Json;
 using System.Threading;
 using Xunit;
@@ -49,16 +48,6 @@ namespace Hop.Tests
 		static string[] Screens(string output) { return output.Split("\n> "); }
 		static bool After(string output, string command, string text) { return Screens(output).Any(x => x.StartsWith(command + "\n") && x.Contains(text)); }
 
-		// Writes ints into the save through the game's prefs layer (SecurePlayerPrefs), before the start.
-		static Action<Assembly> Prefs(params (string key, int value)[] values)
-		{
-			return stubs => {
-				Type sec = stubs.GetType("SecPlayerPrefs.SecurePlayerPrefs");
-				foreach (var v in values) sec.GetMethod("SetInt").Invoke(null, new object[] { v.key, v.value });
-				stubs.GetType("UnityEngine.PlayerPrefs").GetMethod("Save").Invoke(null, null);
-			};
-		}
-
 		static Dictionary<string, string> Env(string accounts, string player = "alice", string server = null)
 		{
 			var env = new Dictionary<string, string> { { "HOP_ACCOUNTS", accounts }, { "HOP_SERVER", server } };
@@ -70,7 +59,7 @@ namespace Hop.Tests
 		public void CloudSaveCarriesCoinsAndBestToASecondPhoneThenGivesCloudy()
 		{
 			string accounts = Game.NewFolder();
-			Game.Play("wait 6\nquit\n", Env(accounts), Prefs(("coins", 300), ("record", 42)));
+			Game.Play("wait 6\nquit\n", Env(accounts), Game.Save(("coins", 300), ("record", 42)));
 			string[] s = Screens(Game.Play("wait 6\nright\nright\nright\nright\nwait 4\ntap CheckUnlock\nwait 4\nquit\n", Env(accounts)));
 			Assert.Contains("money: 300", s[0]);
 			Assert.Contains("best: TOP: 42", s[0]);
@@ -114,7 +103,7 @@ namespace Hop.Tests
 		{
 			string games = string.Concat(Enumerable.Repeat("right\nright\nwait 20\ntap StoreButton\nkey F\nwait 3\n", 8));
 			return Game.Play("wait 6\ntap GoStore\nwait 1\ntap GoStore\nwait 1\n" + string.Concat(Enumerable.Repeat("tap EnterOptions\ntap Store\ntap Back\n", 3)) + games + "quit\n",
-				Env(Game.NewFolder(), null, server), Prefs(("petUnl_12", 0), ("petUnl_5", 0)));
+				Env(Game.NewFolder(), null, server), Game.Save(("petUnl_12", 0), ("petUnl_5", 0)));
 		}
 
 		[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 namespace Hop.Tests
@@ -19,59 +18,40 @@ namespace Hop.Tests
 			return d;
 		}
 
-		// Writes save values as the game does (SecurePlayerPrefs over PlayerPrefs) before the start reads them.
-		static Action<Assembly> Save(params (string key, long value)[] values)
-		{
-			return stubs =>
-			{
-				MethodInfo set = stubs.GetType("SecPlayerPrefs.SecurePlayerPrefs").GetMethod("SetLong");
-				foreach (var v in values) set.Invoke(null, new object[] { v.key, v.value });
-				stubs.GetType("UnityEngine.PlayerPrefs").GetMethod("Save").Invoke(null, null);
-			};
-		}
-
 		// Seven pets a random egg can give (more than six), none of them completing a set.
 		static readonly (string, long)[] SevenPets = new[] { 2, 3, 5, 6, 10, 11, 24 }.Select(i => ("petUnl_" + i, 0L)).ToArray();
-
-		static string Step(string output, string command)
-		{
-			int i = output.IndexOf("> " + command + "\n");
-			Assert.True(i >= 0, "no command " + command);
-			int j = output.IndexOf("\n> ", i + 1);
-			return j < 0 ? output.Substring(i) : output.Substring(i, j - i);
-		}
 
 		[Fact]
 		public void OptionsLanguageSoundMusicAndBack()
 		{
 			string data = Game.NewFolder();
 			string o = Game.Play(Start + "tap EnterOptions\nleft\ntap Language1\ntap Sound\ntap Music\ntap Back\n" + Run, Env("HOP_DATA", data));
-			Assert.Contains("title: OPTIONS", Step(o, "tap EnterOptions"));
-			Assert.Contains("current: 0", Step(o, "left"));
-			Assert.Contains("title: OPTIONS", Step(o, "left"));
-			Assert.Contains("title: OPCIONES", Step(o, "tap Language1"));
-			Assert.Contains("label: INICIAR SESIÓN EN GOOGLE PLAY JUEGOS", Step(o, "tap Language1"));
-			Assert.DoesNotContain("sound:", Step(o, "tap Sound"));
+			Assert.Contains("title: OPTIONS", Game.After(o, "tap EnterOptions"));
+			Assert.Contains("current: 0", Game.After(o, "left"));
+			Assert.Contains("title: OPTIONS", Game.After(o, "left"));
+			Assert.Contains("title: OPCIONES", Game.After(o, "tap Language1"));
+			Assert.Contains("label: INICIAR SESIÓN EN GOOGLE PLAY JUEGOS", Game.After(o, "tap Language1"));
+			Assert.DoesNotContain("sound:", Game.After(o, "tap Sound"));
 			string back = o.Substring(o.IndexOf("> tap Back"));
-			Assert.DoesNotContain("title:", Step(o, "tap Back"));
-			Assert.Contains("[EnterOptions]", Step(o, "tap Back"));
+			Assert.DoesNotContain("title:", Game.After(o, "tap Back"));
+			Assert.Contains("[EnterOptions]", Game.After(o, "tap Back"));
 			Assert.Contains("[CheckUnlock]", Game.Last(o));
 			Assert.DoesNotContain("sound:", back);
 
 			o = Game.Play(Start + "tap EnterOptions\ntap Sound\ntap Music\ntap Language0\n", Env("HOP_DATA", data));
-			Assert.DoesNotContain("sound:", Step(o, "wait 4"));
-			Assert.Contains("title: OPCIONES", Step(o, "tap EnterOptions"));
-			Assert.Contains("sound: button", Step(o, "tap Sound"));
-			Assert.Contains("sound: music_menu", Step(o, "tap Music"));
-			Assert.Contains("title: OPTIONS", Step(o, "tap Language0"));
+			Assert.DoesNotContain("sound:", Game.After(o, "wait 4"));
+			Assert.Contains("title: OPCIONES", Game.After(o, "tap EnterOptions"));
+			Assert.Contains("sound: button", Game.After(o, "tap Sound"));
+			Assert.Contains("sound: music_menu", Game.After(o, "tap Music"));
+			Assert.Contains("title: OPTIONS", Game.After(o, "tap Language0"));
 		}
 
 		[Fact]
 		public void SignInAndOut()
 		{
 			string o = Game.Play(Start + "tap EnterOptions\ntap GCenterButton\ntap GCenterButton\n", Env("HOP_PLAYER", "alice"));
-			Assert.Contains("label: SIGN OUT OF GOOGLE PLAY GAMES", Step(o, "tap EnterOptions"));
-			Assert.Contains("label: SIGN IN TO GOOGLE PLAY GAMES", Step(o, "tap GCenterButton"));
+			Assert.Contains("label: SIGN OUT OF GOOGLE PLAY GAMES", Game.After(o, "tap EnterOptions"));
+			Assert.Contains("label: SIGN IN TO GOOGLE PLAY GAMES", Game.After(o, "tap GCenterButton"));
 			Assert.Contains("label: SIGN OUT OF GOOGLE PLAY GAMES", Game.Last(o));
 
 			o = Game.Play(Start + "tap EnterOptions\ntap GCenterButton\n");
@@ -82,8 +62,8 @@ namespace Hop.Tests
 		public void RateFromOptions()
 		{
 			string o = Game.Play(Start + "tap EnterOptions\ntap Rate\ntap GoRate\ntap Back\n", Env("HOP_SERVER", "http://127.0.0.1:9"));
-			Assert.Contains("[GoRate]", Step(o, "tap Rate"));
-			Assert.Contains("url: https://play.google.com/store/apps/details?id=com.example.hop", Step(o, "tap GoRate"));
+			Assert.Contains("[GoRate]", Game.After(o, "tap Rate"));
+			Assert.Contains("url: https://play.google.com/store/apps/details?id=com.example.hop", Game.After(o, "tap GoRate"));
 			Assert.Contains("title: OPTIONS", Game.Last(o));
 		}
 
@@ -91,13 +71,13 @@ namespace Hop.Tests
 		public void RateAtGameOverOnce()
 		{
 			string o = Game.Play(Start + Run + "tap CheckUnlock\ntap GoRate\ntap Back\n" + Run + "tap CheckUnlock\nwait 3\n",
-				Env("HOP_SERVER", "http://127.0.0.1:9"), Save(SevenPets));
-			Assert.Contains("[GoRate]", Step(o, "tap CheckUnlock"));
-			Assert.DoesNotContain("[CheckUnlock]", Step(o, "tap CheckUnlock"));
-			Assert.Contains("url: https://play.google.com/store/apps/details?id=com.example.hop", Step(o, "tap GoRate"));
-			Assert.Contains("[EnterOptions]", Step(o, "tap Back"));
+				Env("HOP_SERVER", "http://127.0.0.1:9"), Game.Save(SevenPets));
+			Assert.Contains("[GoRate]", Game.After(o, "tap CheckUnlock"));
+			Assert.DoesNotContain("[CheckUnlock]", Game.After(o, "tap CheckUnlock"));
+			Assert.Contains("url: https://play.google.com/store/apps/details?id=com.example.hop", Game.After(o, "tap GoRate"));
+			Assert.Contains("[EnterOptions]", Game.After(o, "tap Back"));
 			string second = o.Substring(o.IndexOf("> tap Back"));
-			Assert.Contains("[CheckUnlock]", Step(second, "wait 25"));
+			Assert.Contains("[CheckUnlock]", Game.After(second, "wait 25"));
 			Assert.DoesNotContain("[GoRate]", second.Substring(second.IndexOf("> tap CheckUnlock")));
 			Assert.Contains("current: 0", Game.Last(o));
 		}
@@ -106,10 +86,10 @@ namespace Hop.Tests
 		public void CreditsRollSkipLinksAndBack()
 		{
 			string o = Game.Play(Start + "tap EnterOptions\ntap Credits\ntap Skip\ntap Web\ntap NormalTwitter\ntap Back\n");
-			Assert.Contains("[Skip]", Step(o, "tap Credits"));
-			Assert.DoesNotContain("[Skip]", Step(o, "tap Skip"));
-			Assert.Contains("url: http://www.candygame.example", Step(o, "tap Web"));
-			Assert.Contains("url: twitter:///user?screen_name=ExampleStudioPage", Step(o, "tap NormalTwitter"));
+			Assert.Contains("[Skip]", Game.After(o, "tap Credits"));
+			Assert.DoesNotContain("[Skip]", Game.After(o, "tap Skip"));
+			Assert.Contains("url: http://www.candygame.example", Game.After(o, "tap Web"));
+			Assert.Contains("url: twitter:///user?screen_name=ExampleStudioPage", Game.After(o, "tap NormalTwitter"));
 			Assert.Contains("title: OPTIONS", Game.Last(o));
 		}
 
@@ -128,8 +108,8 @@ namespace Hop.Tests
 		{
 			string o = Game.Play(Start + Hops52 + "wait 30\ntap Share3\n", Env("HOP_SEED", "3"));
 			Assert.Contains("current: 52", Game.Last(o));
-			Assert.Contains("[Share3]", Step(o, "wait 30"));
-			Assert.DoesNotContain("[ShowRanking]", Step(o, "wait 30"));
+			Assert.Contains("[Share3]", Game.After(o, "wait 30"));
+			Assert.DoesNotContain("[ShowRanking]", Game.After(o, "wait 30"));
 			Assert.Contains("share: I made 52 hops in Hop! That's my new record! https://play.google.com/store/apps/details?id=com.example.hop", Game.Last(o));
 			Assert.Contains("share: closed", Game.Last(o));
 		}
@@ -140,10 +120,10 @@ namespace Hop.Tests
 			string data = Game.NewFolder();
 			var env = Env("HOP_SEED", "3", "HOP_PLAYER", "alice", "HOP_DATA", data);
 			string o = Game.Play(Start + "right\nright\nright\nleft\nright\nright\nwait 25\ntap ShowRanking\ntap EnterOptions\ntap GCenterButton\n",
-				env, Save(SevenPets.Append(("character", 17)).Append(("petUnl_17", 0)).ToArray()));
-			Assert.Contains("achievement unlocked: ACHIEVEMENT_ID_1", Step(o, "wait 25"));
-			Assert.Contains("leaderboard: LEADERBOARD_ID_RUG 5", Step(o, "tap ShowRanking"));
-			Assert.DoesNotContain("LEADERBOARD_ID_GENERAL", Step(o, "tap ShowRanking"));
+				env, Game.Save(SevenPets.Append(("character", 17)).Append(("petUnl_17", 0)).ToArray()));
+			Assert.Contains("achievement unlocked: ACHIEVEMENT_ID_1", Game.After(o, "wait 25"));
+			Assert.Contains("leaderboard: LEADERBOARD_ID_RUG 5", Game.After(o, "tap ShowRanking"));
+			Assert.DoesNotContain("LEADERBOARD_ID_GENERAL", Game.After(o, "tap ShowRanking"));
 			Assert.Contains("label: SIGN IN TO GOOGLE PLAY GAMES", Game.Last(o));
 
 			// Signing in again sends the best score that no board has yet.

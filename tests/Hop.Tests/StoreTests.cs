@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Xunit;
 
 namespace Hop.Tests
@@ -73,11 +72,6 @@ namespace Hop.Tests
 			Assert.Contains("petName: RANDOM PET", s[7]);
 		}
 
-		static void Paid(Assembly stubs)
-		{
-			stubs.GetType("UnityEngine.Purchasing.BillingStandIn").GetMethod("MarkPaid").Invoke(null, new object[] { "com.example.hop.pet9" });
-		}
-
 		[Fact]
 		public void PurchaseIsDeclinedAndRestoreFindsNothing()
 		{
@@ -91,7 +85,7 @@ namespace Hop.Tests
 		[Fact]
 		public void APaidPetIsUnlockedWithItsPrizeOnce()
 		{
-			string[] s = Game.Screens(Game.Play(Open + "drag 2\ntap Purchase\nwait 4\ntap Collect\nwait 3\ntap Back\nwait 1\ntap Restore\nwait 4\ntap Back\nwait 1\n", null, Paid));
+			string[] s = Game.Screens(Game.Play(Open + "drag 2\ntap Purchase\nwait 4\ntap Collect\nwait 3\ntap Back\nwait 1\ntap Restore\nwait 4\ntap Back\nwait 1\n", null, Game.Paid("com.example.hop.pet9")));
 			Assert.Contains("money: 0", s[3]);
 			Assert.Contains("namet2: Deer", s[5]);
 			Assert.Contains("coinsText: 1000", s[6]);
