@@ -85,7 +85,7 @@ public class Pinata : MonoBehaviour
 		Give(_item.value);
 		Destroy(_item.gameObject);
 		PinataItem.activeItems--;
-		if(PinataItem.activeItems == 0) Collect();
+		if(PinataItem.activeItems == 0) CollectButton();
 	}
 
 	void Give(int _value)
@@ -95,7 +95,7 @@ public class Pinata : MonoBehaviour
 		AnalyticsUn.GetMoney(_value);
 	}
 
-	void Collect()
+	public void CollectButton()
 	{
 		foreach(PinataItem item in PinataItem.items)
 		{
@@ -110,10 +110,5 @@ public class Pinata : MonoBehaviour
 		collected = true;
 		Control.instance.SaveCoins();
 		SaveCentral.Save();
-	}
-
-	public void CollectButton()
-	{
-		Collect();
 	}
 }
