@@ -10,7 +10,7 @@ namespace Hop.Player
 	// The start: what Unity's player does (scene, frames, touches), driven by typed commands.
 	public static class Program
 	{
-		const float settle = 0.5f;
+		const float settle = 0.5f, hop = 0.25f;
 
 		static int Main() { return Run(Console.In, Console.Out); }
 
@@ -70,7 +70,7 @@ namespace Hop.Player
 					output.WriteLine("unknown command: " + cmd + " (left, right, key K, tap NAME, drag N, type TEXT, wait S, show, quit)");
 					return false;
 			}
-			Frames(settle);
+			Frames(cmd == "left" || cmd == "right" ? hop : settle);
 			return true;
 		}
 

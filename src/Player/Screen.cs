@@ -13,7 +13,8 @@ namespace Hop.Player
 		static readonly Dictionary<string, char> marks = new Dictionary<string, char>
 		{
 			{ "solid", '=' }, { "cloud", '~' }, { "spike", '^' }, { "break", '%' }, { "phase", ':' }, { "trap", 'T' },
-			{ "heart", '+' }, { "coin", 'o' }, { "coin5", 'O' }, { "pinata", 'P' }
+			{ "heart", '+' }, { "coin", 'o' }, { "coin5", 'O' }, { "pinata", 'P' },
+			{ "fireball", '*' }, { "spikeball", '#' }
 		};
 
 		public static void Print(TextWriter o)

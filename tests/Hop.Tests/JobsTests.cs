@@ -79,15 +79,15 @@ namespace Hop.Tests
 		[Fact]
 		public void Pause()
 		{
-			string[] s = Game.Screens(Game.Play("wait 5\nleft\nright\ntap Pause\nwait 3\ntap Continue\nwait 2\nwait 20\n"));
-			Assert.Contains("label: PAUSED", s[3]);
-			Assert.Contains("time: 98%", s[3]);
+			string[] s = Game.Screens(Game.Play("wait 5\nleft\nright\nwait 0.25\ntap Pause\nwait 3\ntap Continue\nwait 2\nwait 20\n"));
+			Assert.Contains("label: PAUSED", s[4]);
 			Assert.Contains("time: 98%", s[4]);
-			Assert.Contains("count3: 3", s[5]);
-			Assert.Contains("sound: count1", s[6]);
-			Assert.DoesNotContain("PAUSED", s[6]);
-			Assert.Contains("time: 0%", s[7]);
-			Assert.Contains("sound: fail", s[7]);
+			Assert.Contains("time: 98%", s[5]);
+			Assert.Contains("count3: 3", s[6]);
+			Assert.Contains("sound: count1", s[7]);
+			Assert.DoesNotContain("PAUSED", s[7]);
+			Assert.Contains("time: 0%", s[8]);
+			Assert.Contains("sound: fail", s[8]);
 		}
 
 		[Fact]
@@ -99,6 +99,26 @@ namespace Hop.Tests
 			Assert.Contains("best: TOP: 11", s);
 			Assert.Contains("money: 1", s);
 			Assert.DoesNotContain("tutoText", s);
+		}
+
+		// HOP_SEED 5: the twelfth hop's only step is a breaking one; the thirteenth leaves it before it gives way.
+		[Fact]
+		public void BreakingStepAndFireballs()
+		{
+			var seed = new Dictionary<string, string> { { "HOP_SEED", "5" } };
+			string[] s = Game.Screens(Game.Play("wait 5\nright\nleft\nleft\nleft\nleft\nleft\nright\nright\nleft\nright\nleft\nright\nright\nright\n", seed));
+			Assert.Contains("current: 12", s[12]);
+			Assert.Contains("current: 13", s[13]);
+			Assert.Contains("sound: break", s[13]);
+			Assert.Contains("current: 14", s[14]);
+			Assert.DoesNotContain("game_over", string.Concat(s));
+
+			// Ice Yeti (pet 44) plays on scenario 9: fireballs roll down from 6 points on, drawn before one hurts.
+			seed["HOP_SEED"] = "3";
+			s = Game.Screens(Game.Play("wait 5\nright\nright\nright\nright\nright\nright\nright\nright\nright\nright\nleft\nleft\nright\nleft\nleft\nleft\nright\n",
+				seed, Game.Save(("character", 44), ("petUnl_44", 0))));
+			int hurt = System.Array.FindIndex(s, x => x.Contains("sound: hurt"));
+			Assert.InRange(System.Array.FindIndex(s, x => x.Contains("*")), 1, hurt - 1);
 		}
 	}
 }

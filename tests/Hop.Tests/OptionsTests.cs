@@ -100,8 +100,8 @@ namespace Hop.Tests
 			Assert.Contains("url: https://play.google.com/store/apps/developer?id=Example+Studio", Game.Last(o));
 		}
 
-		// 52 hops on the level of HOP_SEED=3 (a wait before a blinking step).
-		const string Hops52 = "right\nright\nright\nright\nright\nright\nright\nright\nright\nright\nright\nright\nright\nright\nleft\nright\nright\nleft\nright\nleft\nright\nright\nleft\nright\nright\nright\nleft\nright\nright\nright\nleft\nleft\nleft\nleft\nright\nleft\nleft\nright\nleft\nleft\nleft\nleft\nright\nright\nleft\nright\nwait 0.2\nright\nright\nleft\nleft\nright\nleft\nright\n";
+		// 52 hops on the level of HOP_SEED=3 (a wait before each of two blinking steps).
+		const string Hops52 = "right\nright\nright\nleft\nleft\nleft\nleft\nleft\nright\nleft\nleft\nleft\nright\nleft\nright\nright\nleft\nright\nleft\nleft\nright\nright\nright\nleft\nright\nleft\nright\nleft\nright\nleft\nleft\nleft\nright\nleft\nright\nright\nleft\nleft\nleft\nleft\nright\nleft\nright\nwait 0.2\nright\nwait 0.4\nleft\nright\nleft\nright\nleft\nleft\nleft\nleft\nleft\n";
 
 		[Fact]
 		public void ShareScoreAtGameOver()
@@ -127,7 +127,7 @@ namespace Hop.Tests
 			Assert.Contains("label: SIGN IN TO GOOGLE PLAY GAMES", Game.Last(o));
 
 			// Signing in again sends the best score that no board has yet.
-			o = Game.Play("wait 8\nright\nright\nright\nwait 25\ntap ShowRanking\n", env);
+			o = Game.Play("wait 10\nright\nright\nright\nwait 25\ntap ShowRanking\n", env);
 			Assert.Contains("leaderboard: LEADERBOARD_ID_RUG 5", Game.Last(o));
 			Assert.Contains("leaderboard: LEADERBOARD_ID_GENERAL 5", Game.Last(o));
 		}
