@@ -141,6 +141,8 @@ namespace Hop.Tests
 			Assert.DoesNotContain("notification:", o.Substring(0, o.LastIndexOf("> tap Pinata")));
 			Assert.Contains(gift + "180 s", Game.Last(o));
 			Assert.Equal(3, Game.Last(o).Split("notification: Your pets miss you!").Length - 1);
+			// Each reminder (7, 14 and 28 days) has an id of its own, so none replaces another on the phone.
+			Assert.Equal(3, Game.Last(o).Split('\n').Where(l => l.StartsWith("notification: Your pets miss you!")).Select(l => l.Substring(l.LastIndexOf("(id "))).Distinct().Count());
 
 			o = Game.Play(Start, Env("HOP_DATA", data));
 			Assert.Contains("notifications cleared\n" + gift + "1", o);

@@ -73,7 +73,7 @@ public static class ServerConfigs
 		res.values = new Dictionary<string, string>();
 		for(int i = 0; i < lines.Length - 1; i += 2)
 		{
-			res.values.Add(lines[i].Trim(), lines[i+1].Trim());
+			res.values[lines[i].Trim()] = lines[i+1].Trim();
 		}
 
 		if(configs.ContainsKey(_language))
@@ -100,9 +100,9 @@ public static class ServerConfigs
 		if(!current.GetBool("activestore", false) || Interface.instance == null) return;
 
 		int num = current.GetInt("storecount", 0);
-		if(!eSprite.ContainsKey(_language))
+		if(!eSprite.ContainsKey(_language) || eSprite[_language].Length < num)
 		{
-			eSprite.Add(_language, new Sprite[num]);
+			eSprite[_language] = new Sprite[num];
 		}
 
 		for(int i = 0; i < num; i ++)
@@ -121,9 +121,9 @@ public static class ServerConfigs
 		}
 
 		int num = current.GetInt("storecount", 0);
-		if(!eSprite.ContainsKey(_language))
+		if(!eSprite.ContainsKey(_language) || eSprite[_language].Length < num)
 		{
-			eSprite.Add(_language, new Sprite[num]);
+			eSprite[_language] = new Sprite[num];
 		}
 
 		for(int i = 0; i < num; i ++)
@@ -151,9 +151,9 @@ public static class ServerConfigs
 			yield return new WaitForSeconds(1f);
 		}
 
-		if(www.texture != null)
+		Texture2D tex = www.isDone && string.IsNullOrEmpty(www.error) ? www.texture : null;
+		if(tex != null)
 		{
-			Texture2D tex = www.texture;
 			Sprite ps = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector3.one * 0.5f);
 			eSprite[_language][_id] = ps;
 		}

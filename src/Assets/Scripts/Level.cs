@@ -174,7 +174,7 @@ public class Level{
 		float pScore = 0.025f;
 
 		if (point > 500) {
-			pScore = Mathf.Lerp(0.05f, 0.1f, point/1000f);
+			pScore = Mathf.Lerp(0.05f, 0.1f, (point-500)/500f);
 		} else {
 			pScore = Mathf.Lerp(0.025f, 0.05f, point/500f);
 		}
@@ -184,7 +184,7 @@ public class Level{
 		if (point > 1000) {
 			bScore = 0.15f;
 		} else if (point > 500) {
-			bScore = Mathf.Lerp(0.1f, 0.15f, point/1000f);
+			bScore = Mathf.Lerp(0.1f, 0.15f, (point-500)/500f);
 		} else {
 			bScore = Mathf.Lerp(0.05f, 0.1f, point/500f);
 		}

@@ -124,7 +124,7 @@ public static class NotifHH {
 		
 		if (timeLocal>0) {
 			NotificationBuilder builder = new NotificationBuilder(
-				102, //notification id
+				100 + _days, //notification id
 				Localization.GetText(64), //first line with bold font (title)
 				Localization.GetText(65) //second line (text)
 				

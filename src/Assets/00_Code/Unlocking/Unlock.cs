@@ -446,7 +446,7 @@ public class Unlock : MonoBehaviour {
 		AnalyticsUn.OpenEgg(sequence.petGiven, sequence.newpet, false);
 
 		int random = _color;
-		if (sequence.origin != Sequence.Origin.Miimoland) {
+		if (sequence.origin != Sequence.Origin.Miimoland || random < 0) {
 			random = UnityEngine.Random.Range(0, 4);
 			if (random == Overveil.lastClouds) random = (random + 1) % 4;
 		}

@@ -92,7 +92,7 @@ public class Background : MonoBehaviour {
 		if (rays != null) rays.Prepare();
 
 		for (int i = 0; i < ground.Length; i++) {
-			ground[i].transform.position = new Vector3(ground[i].transform.position.x, groundPoses[i] + (floor.position.y - floorOriginal), ground[i].transform.position.z);
+			ground[i].transform.position = new Vector3(ground[i].transform.position.x, groundPoses[i] + (floor != null ? floor.position.y - floorOriginal : 0), ground[i].transform.position.z);
 		}
 
 		for (int i = 0; i < groundStickers.Length; i++) {

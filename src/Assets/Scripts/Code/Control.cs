@@ -164,7 +164,7 @@ public class Control : MonoBehaviour
 	}
 	public void GetCoin(int _qty = 1)
 	{
-		gameCoins = _qty;
+		gameCoins += _qty;
 	}
 	public PrefInt orderHits;
 	int buff;

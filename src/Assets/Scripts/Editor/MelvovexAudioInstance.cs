@@ -34,6 +34,7 @@ public class MelvovexAudioInstance : MonoBehaviour
         template = _template;
         fadeout = 0;
         fadein = 0;
+        delay = 0;
 
         for (int i = 0; i < (template.extraTriggers ? template.triggers.Count : 1); i++)
         {
@@ -156,6 +157,7 @@ public class MelvovexAudioInstance : MonoBehaviour
 
     public void ReturnObject()
     {
+        semaphore = 0;
         gameObject.SetActive(false);
         MelvovexAudio.instance.freeInstances.Add(this);
     }
@@ -182,6 +184,10 @@ public class MelvovexAudioInstance : MonoBehaviour
                 {
                     ReturnObject();
                 }
+            }
+            else if (!template.loop && !source.isPlaying && !paused)
+            {
+                ReturnObject();
             }
 
             if (fadein > 0)

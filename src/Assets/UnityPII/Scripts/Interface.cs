@@ -672,7 +672,7 @@ NotifHH.CheckNotif(false);
                 {
                     SoftAppear2(false, barAppear2, false, true);
                 }
-                gameVeil.color = new Color(gameVeilColor.r, gameVeilColor.g, gameVeilColor.b, gameVeilColor.a * Mathf.Clamp01((gameEndTime - _length) / _length));
+                gameVeil.color = new Color(gameVeilColor.r, gameVeilColor.g, gameVeilColor.b, gameVeilColor.a * Mathf.Clamp01((gameEndTime - .5f) / _length));
             }
             
             if (gameEndTime >= .75f && _lastEndTime < .75f)

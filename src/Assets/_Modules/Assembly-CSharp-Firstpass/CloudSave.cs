@@ -74,9 +74,10 @@ public static class CloudSave {
 		actionEnd += _action;
 	}
 	
+	static AS_CoroutineCaller deadCaller;
 	public static IEnumerator DeadTrigger (AS_CoroutineCaller _caller) {
 		yield return new WaitForSeconds(10f);
-		if(processing){
+		if(processing && _caller == deadCaller){
 			SetProcessing(false, false);
 		}
 		AS_Methods.Destroy(_caller);
@@ -117,6 +118,7 @@ public static class CloudSave {
 			)
 		);
 		AS_CoroutineCaller _caller2 = AS_CoroutineCaller.Create();
+		deadCaller = _caller2;
 		_caller2.StartCoroutine(
 			DeadTrigger(_caller2)
 		);

@@ -104,6 +104,8 @@ public class TrailCentral : MonoBehaviour {
 			if (!trailGOs[i].activeSelf)
 				targetTrail = i;
 		}
+		if (targetTrail < 0)
+			targetTrail = System.Array.IndexOf(trailTimes, Mathf.Max(trailTimes));
 
 		trailTimes[targetTrail] = 0f;
 		trailGOs[targetTrail].transform.position = _pos;

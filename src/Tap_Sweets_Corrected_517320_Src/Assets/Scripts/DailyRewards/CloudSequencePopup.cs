@@ -290,7 +290,7 @@ public class CloudSequencePopup : MonoBehaviour
 
 	private void OnApplicationFocus(bool status)
 	{
-		if (!status)
+		if (status)
 		{
 			CloudSave.Check(true, null);
 		}

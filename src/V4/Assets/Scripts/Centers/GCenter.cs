@@ -63,6 +63,7 @@ public static class GCenter {
 		if (!logged) {
 			Options.connect.SetValue(true, false);
 			delayedCharacterLeaderborad = _characer;
+			logAction -= ShowLeaderboard;
 			logAction += ShowLeaderboard;
 			Initialize();
 		} else {
@@ -227,7 +228,8 @@ public static class GCenter {
 			float prog = _progress[index];
 			if (prog > 0f && prePercents[index] < 1f) {
 				Social.ReportProgress(achievements[index], prog * 100f, (success) => {
-					prePercents[index] = prog;
+					if (success)
+						prePercents[index] = prog;
 				});
 			}
 		}

@@ -46,7 +46,7 @@ public static class GiftSystem {
 		string text = string.Empty;
 		int[] time = DifTime();
 
-		text = time[2].ToString("0") + "H " + (time[1] + 1).ToString("00") + "M";
+		text = (time[2] + (time[1] + 1) / 60).ToString("0") + "H " + ((time[1] + 1) % 60).ToString("00") + "M";
 		return text;
 	}
 
