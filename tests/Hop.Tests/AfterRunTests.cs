@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Hop.Tests
 {
-	// Issue 6: what the strips offer after a run, each played from the start.
+	// What the strips offer after a run, each played from the start.
 	public class AfterRunTests
 	{
 		const string Run = "wait 4\nleft\nright\nwait 20\n", Again = "tap CheckUnlock\nwait 2\nright\nright\nwait 20\n";

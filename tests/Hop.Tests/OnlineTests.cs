@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Hop.Tests
 {
-	// The online jobs through the start: cloud save over the account server, companion-game pets, remote config, promo codes.
+	// Online play through the start: cloud save over the account server, companion-game pets, remote config, promo codes.
 	public class OnlineTests
 	{
 		// The config server: stubs/server served on a free loopback port for the length of a test.

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Hop.Tests
 {
-	// Issue 7: options, rate, credits, more games, share, leaderboards and achievements, notifications.
+	// Options, rate, credits, more games, share, leaderboards and achievements, notifications.
 	public class OptionsTests
 	{
 		const string Start = "wait 4\n";

@@ -3,8 +3,8 @@ using Xunit;
 
 namespace Hop.Tests
 {
-	// One test per job of issue 4, each typed as a player would (HOP_SEED 1 gives the same tower every time).
-	public class JobsTests
+	// The title, a run, game over, the next game, pause and the kept progress, each typed as a player would (HOP_SEED 1 gives the same tower every time).
+	public class PlayTests
 	{
 		// Eleven safe hops on the seed's tower: a heart on the first, a coin on the ninth.
 		const string Climb = "wait 5\nleft\nright\nleft\nleft\nleft\nleft\nright\nright\nleft\nleft\nleft\n";
