@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Fireball : MonoBehaviour
+public partial class Fireball : MonoBehaviour
 {
 
     private bool done = false;

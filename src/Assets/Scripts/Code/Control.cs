@@ -477,14 +477,14 @@ public class Control : MonoBehaviour
 			Pose();
 
 			Scenario.instance.Move(prog,jumpSequence);
-			Fireball1.movement = new Vector3(Scenario.hDist * prog * (instance.jumpSide ? -1 : 1) * 0.5f, -Scenario.vDist * prog,0);
+			Fireball.movement = new Vector3(Scenario.hDist * prog * (instance.jumpSide ? -1 : 1) * 0.5f, -Scenario.vDist * prog,0);
 			cumul += prog;
 		}
 		else
 		{
 			if(!fail)
 				timeAfterStepped += Time.deltaTime;
-			Fireball1.movement = Vector3.zero;
+			Fireball.movement = Vector3.zero;
 		}
 		
 		Scenario.instance.background.LeUpdate();

@@ -1,5 +1,5 @@
 using UnityEngine;
 
-public static class Fireball1 {
+public partial class Fireball {
 	public static Vector3 movement;
 }
