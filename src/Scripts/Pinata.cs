@@ -72,10 +72,10 @@ public class Pinata : MonoBehaviour
 		{
 			GameObject item = items[rest > 100 ? 1 : 0];
 			rest -= item.GetComponent<PinataItem>().value;
-			GameObject instance = Instantiate(item, Random.insideUnitCircle * 2f, Quaternion.Euler(0f, 0f, Random.Range(0f, 360f))) as GameObject;
-			instance.transform.SetParent(transform.parent, true);
-			instance.GetComponent<Rigidbody2D>().velocity = Quaternion.Euler(0f, 0f, Random.Range(0f, 360f)) * Vector3.up * Random.Range(10f, 15f);
-			instance.GetComponent<SpriteRenderer>().sortingOrder = 31;
+			GameObject coin = Instantiate(item, Random.insideUnitCircle * 2f, Quaternion.Euler(0f, 0f, Random.Range(0f, 360f))) as GameObject;
+			coin.transform.SetParent(transform.parent, true);
+			coin.GetComponent<Rigidbody2D>().velocity = Quaternion.Euler(0f, 0f, Random.Range(0f, 360f)) * Vector3.up * Random.Range(10f, 15f);
+			coin.GetComponent<SpriteRenderer>().sortingOrder = 31;
 			PinataItem.activeItems++;
 		}
 	}

@@ -7,7 +7,7 @@ namespace Hop.Tests
 	{
 		const string Open = "wait 4\ntap GoStore\nwait 2\n";
 
-		static Dictionary<string, string> Save(string data) { return new Dictionary<string, string> { { "HOP_DATA", data } }; }
+		static Dictionary<string, string> Env(string data) { return new Dictionary<string, string> { { "HOP_DATA", data } }; }
 
 		[Fact]
 		public void OpensOnTheCurrentPetAndLeaves()
@@ -63,10 +63,10 @@ namespace Hop.Tests
 		public void PlayChoosesThePetForTheNextRuns()
 		{
 			string data = Game.NewFolder();
-			string[] s = Game.Screens(Game.Play(Open + Follow + "tap Back\nwait 1\ntap Play\nwait 1\nleft\n", Save(data)));
+			string[] s = Game.Screens(Game.Play(Open + Follow + "tap Back\nwait 1\ntap Play\nwait 1\nleft\n", Env(data)));
 			Assert.DoesNotContain("petName", s[9]);
 			Assert.Contains("current: 1", s[10]);
-			s = Game.Screens(Game.Play(Open + "drag -5\ntap Play\nwait 1\ntap GoStore\nwait 2\n", Save(data)));
+			s = Game.Screens(Game.Play(Open + "drag -5\ntap Play\nwait 1\ntap GoStore\nwait 2\n", Env(data)));
 			Assert.Contains("petName: Buddy", s[2]);
 			Assert.Contains("[GoStore]", s[5]);
 			Assert.Contains("petName: RANDOM PET", s[7]);

@@ -99,13 +99,13 @@ public static class ServerConfigs
 	{
 		if(!current.GetBool("activestore", false) || Interface.instance == null) return;
 
-		int num = current.GetInt("storecount", 0);
-		if(!eSprite.ContainsKey(_language) || eSprite[_language].Length < num)
+		int storeCount = current.GetInt("storecount", 0);
+		if(!eSprite.ContainsKey(_language) || eSprite[_language].Length < storeCount)
 		{
-			eSprite[_language] = new Sprite[num];
+			eSprite[_language] = new Sprite[storeCount];
 		}
 
-		for(int i = 0; i < num; i ++)
+		for(int i = 0; i < storeCount; i ++)
 		{
 			int index = i;
 			eSprite[_language][index] = Interface.instance.etsyTextures[current.GetInt("storeimageindex" + index, 0)];
@@ -120,13 +120,13 @@ public static class ServerConfigs
 			return;
 		}
 
-		int num = current.GetInt("storecount", 0);
-		if(!eSprite.ContainsKey(_language) || eSprite[_language].Length < num)
+		int storeCount = current.GetInt("storecount", 0);
+		if(!eSprite.ContainsKey(_language) || eSprite[_language].Length < storeCount)
 		{
-			eSprite[_language] = new Sprite[num];
+			eSprite[_language] = new Sprite[storeCount];
 		}
 
-		for(int i = 0; i < num; i ++)
+		for(int i = 0; i < storeCount; i ++)
 		{
 			int index = i;
 			Coroutiner.instance.StartCoroutine(LoadSprite(index, _language));

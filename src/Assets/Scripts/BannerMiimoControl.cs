@@ -16,38 +16,38 @@ public class BannerMiimoControl : MonoBehaviour
 	public void Setup(int _id)
 	{
 		this.prefab = Control.instance.characterPrefabs[_id];
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.prefab);
-		gameObject.transform.SetParent(base.transform);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
-		component.sortingOrder += 20;
-		for (int i = 0; i < gameObject.transform.childCount; i++)
+		GameObject pet = UnityEngine.Object.Instantiate<GameObject>(this.prefab);
+		pet.transform.SetParent(base.transform);
+		pet.transform.localPosition = Vector3.zero;
+		pet.transform.localScale = Vector3.one;
+		SpriteRenderer petRenderer = pet.GetComponent<SpriteRenderer>();
+		petRenderer.sortingOrder += 20;
+		for (int i = 0; i < pet.transform.childCount; i++)
 		{
-			SpriteRenderer component2 = gameObject.transform.GetChild(i).GetComponent<SpriteRenderer>();
-			if (component2 != null)
+			SpriteRenderer childRenderer = pet.transform.GetChild(i).GetComponent<SpriteRenderer>();
+			if (childRenderer != null)
 			{
-				component2.sortingOrder += 20;
+				childRenderer.sortingOrder += 20;
 			}
 		}
-		this.character = gameObject.GetComponent<Character>();
+		this.character = pet.GetComponent<Character>();
 		this.character.store = true;
 		this.character.storeFocus = true;
 	}
 
 	public void LateUpdate()
 	{
-		float num = 1f;
-		float num2 = 1f;
+		float scaleX = 1f;
+		float scaleY = 1f;
 		AnimationCurve storeAnim = this.character.storeAnim;
 		if (this.breatheLength < 0f)
 		{
 			this.breatheLength = storeAnim.keys[storeAnim.length - 1].time;
 		}
 		this.breatheTime = (this.breatheTime + Time.deltaTime) % this.breatheLength;
-		num = storeAnim.Evaluate(this.breatheTime);
-		num2 = storeAnim.Evaluate((this.breatheTime + this.breatheLength * 0.5f) % this.breatheLength);
-		this.character.transform.localScale = new Vector3(this.character.transform.localScale.z * num, this.character.transform.localScale.z * num2, this.character.transform.localScale.z);
+		scaleX = storeAnim.Evaluate(this.breatheTime);
+		scaleY = storeAnim.Evaluate((this.breatheTime + this.breatheLength * 0.5f) % this.breatheLength);
+		this.character.transform.localScale = new Vector3(this.character.transform.localScale.z * scaleX, this.character.transform.localScale.z * scaleY, this.character.transform.localScale.z);
 		this.shadow.localScale = this.character.transform.localScale;
 	}
 }

@@ -110,13 +110,13 @@ public class Credits : MonoBehaviour
 		}
 		if (!this.inited)
 		{
-			float num2 = 0f;
+			float headerHeight = 0f;
 			for (int i = 0; i < this.header.Length; i++)
 			{
-				num2 += this.header[i].sizeDelta.y;
+				headerHeight += this.header[i].sizeDelta.y;
 			}
 			this.logoRenderer.material.SetFloat("_Min", this.sRect.transform.position.y);
-			this.hideSpace.preferredHeight = this.rt.rect.height - num2;
+			this.hideSpace.preferredHeight = this.rt.rect.height - headerHeight;
 			this.inited = true;
 		}
 		else if (!this.finit)

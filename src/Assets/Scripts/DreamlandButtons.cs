@@ -35,43 +35,43 @@ public class DreamlandButtons : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = Unlock.instance != null && Unlock.instance.shownPet >= 0;
-		if (this.namet.gameObject.activeSelf != flag)
+		bool showName = Unlock.instance != null && Unlock.instance.shownPet >= 0;
+		if (this.namet.gameObject.activeSelf != showName)
 		{
-			this.namet.gameObject.SetActive(flag);
-			this.namet2.gameObject.SetActive(flag);
-			this.name2.gameObject.SetActive(flag);
-			if (flag)
+			this.namet.gameObject.SetActive(showName);
+			this.namet2.gameObject.SetActive(showName);
+			this.name2.gameObject.SetActive(showName);
+			if (showName)
 			{
 				this.namet.text = Localization.GetText(4, false);
 				this.namet2.text = Store.GetPetName(Unlock.instance.shownPet);
 				this.name2.text = Localization.GetText((!Unlock.instance.sequence.newpet) ? 28 : 27, false);
 			}
 		}
-		bool flag2 = Unlock.instance != null && Unlock.instance.readyForNew && Unlock.instance.collected;
-		bool flag3 = flag2 && Unlock.instance.sequence.last;
-		if (this.play.activeSelf != flag2)
+		bool showPlay = Unlock.instance != null && Unlock.instance.readyForNew && Unlock.instance.collected;
+		bool showBack = showPlay && Unlock.instance.sequence.last;
+		if (this.play.activeSelf != showPlay)
 		{
-			this.play.SetActive(flag2);
-			this.playText.gameObject.SetActive(flag3);
-			this.continueIcon.gameObject.SetActive(!flag3);
+			this.play.SetActive(showPlay);
+			this.playText.gameObject.SetActive(showBack);
+			this.continueIcon.gameObject.SetActive(!showBack);
 		}
-		if (this.backButton.activeSelf != flag3)
+		if (this.backButton.activeSelf != showBack)
 		{
-			this.backButton.SetActive(flag3);
+			this.backButton.SetActive(showBack);
 		}
-		bool flag4 = (!this.shared || Control.instance.coins.content < 100) && (Unlock.instance != null && Unlock.instance.readyForNew && Unlock.instance.sequence.newpet) && Unlock.instance.collected;
-		if (this.share.activeSelf != flag4)
+		bool showShare = (!this.shared || Control.instance.coins.content < 100) && (Unlock.instance != null && Unlock.instance.readyForNew && Unlock.instance.sequence.newpet) && Unlock.instance.collected;
+		if (this.share.activeSelf != showShare)
 		{
-			this.share.SetActive(flag4);
+			this.share.SetActive(showShare);
 		}
 		if (Unlock.instance != null && Unlock.instance.sequence.origin == Unlock.Sequence.Origin.DailyRewards)
 		{
-			bool flag5 = flag2 && Control.instance.coins.content >= 100 && !flag4 && Unlock.instance.collected;
-			if (this.buy.activeSelf != flag5)
+			bool showBuy = showPlay && Control.instance.coins.content >= 100 && !showShare && Unlock.instance.collected;
+			if (this.buy.activeSelf != showBuy)
 			{
-				this.buy.SetActive(flag5);
-				if (flag5)
+				this.buy.SetActive(showBuy);
+				if (showBuy)
 				{
 					Interface.instance.vibr = this.buy.transform;
 				}
@@ -81,10 +81,10 @@ public class DreamlandButtons : MonoBehaviour
 		{
 			this.buy.SetActive(false);
 		}
-		bool flag6 = Unlock.instance != null && !Unlock.instance.collected;
-		if (this.collect.activeSelf != flag6)
+		bool showCollect = Unlock.instance != null && !Unlock.instance.collected;
+		if (this.collect.activeSelf != showCollect)
 		{
-			this.collect.SetActive(flag6);
+			this.collect.SetActive(showCollect);
 		}
 	}
 

@@ -17,27 +17,27 @@ public static class Localization{
 	}
 
 	public static string FileName(int _lang){
-		string shahe = "L_EN";
+		string fileName = "L_EN";
 
 		switch (_lang) {
 		case 0:
-			shahe = "L_EN";
+			fileName = "L_EN";
 			break;
 		case 1:
-			shahe = "L_ES";
+			fileName = "L_ES";
 			break;
 		case 3:
-			shahe = "L_FR";
+			fileName = "L_FR";
 			break;
 		case 7:
-			shahe = "L_CT";
+			fileName = "L_CT";
 			break;
 		case 4:
-			shahe = "L_BR";
+			fileName = "L_BR";
 			break;
 		}
 
-		return shahe;
+		return fileName;
 	}
 
 	private static void Filter(){

@@ -197,17 +197,17 @@ public class Step
 		instance.transform.SetParent(Scenario.instance.transform, true);
 		pinstance.orig = this;
 		if (pickup != Pickup.None) {
-			Poolice.Item itemr = Poolice.Item.Life;
+			Poolice.Item pickupItem = Poolice.Item.Life;
 			if (pickup == Pickup.Coin) {
-				itemr = Poolice.Item.Coin;
+				pickupItem = Poolice.Item.Coin;
 			}
 			if (pickup == Pickup.Coin5) {
-				itemr = Poolice.Item.Coin5;
+				pickupItem = Poolice.Item.Coin5;
 			}
 			if (pickup == Pickup.Pinata) {
-				itemr = Poolice.Item.Pinata;
+				pickupItem = Poolice.Item.Pinata;
 			}
-			pickupInstance = Poolice.instance.Spawn(itemr);
+			pickupInstance = Poolice.instance.Spawn(pickupItem);
 			pickupInstance.transform.SetParent(instance.transform, true);
 			pickupInstance.transform.localPosition = new Vector3(0f, 0.5f, 0f);
 			pickupInstance.transform.localRotation = Quaternion.identity;

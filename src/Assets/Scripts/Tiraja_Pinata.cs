@@ -63,9 +63,9 @@ public class Tiraja_Pinata : Tiraja
     public static bool newQuest {get {return QuestControl.currentId.content < 0 && QuestControl.QuestEnabled();}}
 
 	//atualizar
-    public override bool Refresh(bool _frist,bool _priority = false)
+    public override bool Refresh(bool _first,bool _priority = false)
     {
-        if(_frist)
+        if(_first)
         {
             if(justPickedQuest)
             {
@@ -80,7 +80,7 @@ public class Tiraja_Pinata : Tiraja
         int guard = GiftSystem.DifSeconds();
         bool okToDaily = QuestControl.QuestEnabled() && (QuestControl.recover.content && !QuestControl.collected.content || newQuest || justPickedQuest);
         bool okGift = true;
-        if(_frist || mode == PinataMode.Pinata)
+        if(_first || mode == PinataMode.Pinata)
         {
             if(guard > 120)
             {
@@ -105,7 +105,7 @@ public class Tiraja_Pinata : Tiraja
             okToDaily = (mode == PinataMode.Daily);
             okGift = (mode == PinataMode.Gift);
         }
-        if(!_frist && newQuest && mode == PinataMode.Gift)
+        if(!_first && newQuest && mode == PinataMode.Gift)
         {
             //quests are not randomized
             okToDaily = true;
@@ -131,7 +131,7 @@ public class Tiraja_Pinata : Tiraja
         {
             mode = PinataMode.None;
         }
-        if(mode == PinataMode.None && !_frist && shown)
+        if(mode == PinataMode.None && !_first && shown)
         {
             //force if swapping from button 2 -> 3
             mode = PinataMode.Gift;

@@ -45,9 +45,9 @@ public class TutorialFX : MonoBehaviour {
 		
 		float past = time;
 		time = (time + Time.deltaTime) % (length);
-		float scalex = scale2.Evaluate(time);
+		float scaleY = scale2.Evaluate(time);
 
-		hand.localScale = new Vector3((right ? 1f : -1f), scalex, 1f);
+		hand.localScale = new Vector3((right ? 1f : -1f), scaleY, 1f);
 
 		if (past < sparkTimeMax && time >= sparkTimeMax) {
 			sparkTime = sparkTimeMax;

@@ -11,7 +11,7 @@ public static class GCenter {
 	public static bool logged = false;
 
 	public static System.Action logAction = null;
-	private static int delayedCharacterLeaderborad = 0;
+	private static int delayedCharacterLeaderboard = 0;
 
 	private static PrefInt totalPinatas;
 	private static PrefInt m_totalMiimolands;
@@ -56,13 +56,13 @@ public static class GCenter {
 	}
 
 	private static void ShowLeaderboard() {
-		ShowLeaderboard(delayedCharacterLeaderborad);
+		ShowLeaderboard(delayedCharacterLeaderboard);
 	}
 
-	public static void ShowLeaderboard(int _characer) {
+	public static void ShowLeaderboard(int _character) {
 		if (!logged) {
 			Options.connect.SetValue(true, false);
-			delayedCharacterLeaderborad = _characer;
+			delayedCharacterLeaderboard = _character;
 			logAction -= ShowLeaderboard;
 			logAction += ShowLeaderboard;
 			Initialize();

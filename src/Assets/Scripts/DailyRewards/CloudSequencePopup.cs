@@ -51,11 +51,11 @@ public class CloudSequencePopup : MonoBehaviour
 		CloudSequencePopup.onResults = _onResults;
 		CloudSequencePopup.onDismiss = _onDismiss;
 		CloudSequencePopup.prePets = new bool[7];
-		int num = 0;
+		int slot = 0;
 		for (int i = 61; i < 68; i++)
 		{
-			CloudSequencePopup.prePets[num] = (Purchases.unlocked.prefs[i].content >= 0);
-			num++;
+			CloudSequencePopup.prePets[slot] = (Purchases.unlocked.prefs[i].content >= 0);
+			slot++;
 		}
 		if (!CloudSequencePopup.registered)
 		{
@@ -166,83 +166,83 @@ public class CloudSequencePopup : MonoBehaviour
 	private void Setup(CloudSequencePopup.CloudState _state)
 	{
 		this.currentState = _state;
-		int num = -1;
-		bool active = true;
-		bool active2 = false;
-		bool active3 = false;
-		bool active4 = false;
-		bool active5 = true;
-		bool active6 = false;
-		bool active7 = false;
+		int textId = -1;
+		bool showPopup = true;
+		bool showOpen = false;
+		bool showLogin = false;
+		bool showRetry = false;
+		bool showBack = true;
+		bool showOk = false;
+		bool showOkSad = false;
 		switch (_state)
 		{
 		case CloudSequencePopup.CloudState.No_Gamecenter:
-			num = 67;
-			active3 = true;
+			textId = 67;
+			showLogin = true;
 			break;
 		case CloudSequencePopup.CloudState.No_GameSave:
-			active = false;
+			showPopup = false;
 			break;
 		case CloudSequencePopup.CloudState.Server_Problem:
-			num = 71;
-			active4 = true;
+			textId = 71;
+			showRetry = true;
 			break;
 		case CloudSequencePopup.CloudState.Ok_NoSS:
 		case CloudSequencePopup.CloudState.Ok_Full_Check:
-			active = false;
+			showPopup = false;
 			break;
 		case CloudSequencePopup.CloudState.Ok_NoSS_Confirmed:
-			num = 69;
-			active2 = true;
+			textId = 69;
+			showOpen = true;
 			break;
 		case CloudSequencePopup.CloudState.Ok_Full:
 		{
-			bool flag = Unlocks.pendingSS.Length > 0 && !CloudSequencePopup.onResults;
-			num = ((!flag) ? 81 : 75);
-			active5 = false;
-			active7 = (!flag && !CloudSequencePopup.onResults);
-			active6 = (flag || CloudSequencePopup.onResults);
+			bool unlockPending = Unlocks.pendingSS.Length > 0 && !CloudSequencePopup.onResults;
+			textId = ((!unlockPending) ? 81 : 75);
+			showBack = false;
+			showOkSad = (!unlockPending && !CloudSequencePopup.onResults);
+			showOk = (unlockPending || CloudSequencePopup.onResults);
 			break;
 		}
 		case CloudSequencePopup.CloudState.Ok_Enough:
-			num = 75;
-			active5 = false;
-			active6 = true;
+			textId = 75;
+			showBack = false;
+			showOk = true;
 			break;
 		}
-		if (num > 0)
+		if (textId > 0)
 		{
-			string text = Localization.GetText(num, false);
-			text = text.Replace("{0}", Localization.GetText((Application.platform != RuntimePlatform.Android) ? 73 : 72, false));
-			this.description.text = text;
+			string message = Localization.GetText(textId, false);
+			message = message.Replace("{0}", Localization.GetText((Application.platform != RuntimePlatform.Android) ? 73 : 72, false));
+			this.description.text = message;
 		}
-		if (this.openButton.activeSelf != active2)
+		if (this.openButton.activeSelf != showOpen)
 		{
-			this.openButton.SetActive(active2);
+			this.openButton.SetActive(showOpen);
 		}
-		if (this.backButton.activeSelf != active5)
+		if (this.backButton.activeSelf != showBack)
 		{
-			this.backButton.SetActive(active5);
+			this.backButton.SetActive(showBack);
 		}
-		if (this.okButton.activeSelf != active6)
+		if (this.okButton.activeSelf != showOk)
 		{
-			this.okButton.SetActive(active6);
+			this.okButton.SetActive(showOk);
 		}
-		if (this.okSadButton.activeSelf != active7)
+		if (this.okSadButton.activeSelf != showOkSad)
 		{
-			this.okSadButton.SetActive(active7);
+			this.okSadButton.SetActive(showOkSad);
 		}
-		if (this.loginButton.activeSelf != active3)
+		if (this.loginButton.activeSelf != showLogin)
 		{
-			this.loginButton.SetActive(active3);
+			this.loginButton.SetActive(showLogin);
 		}
-		if (this.retryButton.activeSelf != active4)
+		if (this.retryButton.activeSelf != showRetry)
 		{
-			this.retryButton.SetActive(active4);
+			this.retryButton.SetActive(showRetry);
 		}
-		if (base.gameObject.activeSelf != active)
+		if (base.gameObject.activeSelf != showPopup)
 		{
-			base.gameObject.SetActive(active);
+			base.gameObject.SetActive(showPopup);
 		}
 	}
 

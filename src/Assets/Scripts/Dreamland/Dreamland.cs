@@ -132,7 +132,7 @@ public class Dreamland : MonoBehaviour
 			f_unlocks =  SaveCentral.GetPref("f_unlocks") as PrefInt;
 		}
 		List<int> options = new List<int>();
-		List<int> badflipperOptions = new List<int>();
+		List<int> unlockedOptions = new List<int>();
 		
 		bool balanceFree = f_unlocks.content >= 30;
 		
@@ -193,7 +193,7 @@ public class Dreamland : MonoBehaviour
 			if(rightPet && balanceFree && (Purchases.unlocked.prefs[i].content >= 0))
 			{
 				rightPet = false;
-				badflipperOptions.Add(i);
+				unlockedOptions.Add(i);
 			}
 			
 			
@@ -201,23 +201,23 @@ public class Dreamland : MonoBehaviour
 			if(rightPet)
 				options.Add(i);
 		}
-		int wallpetFinal = options.Count > 0? options[Random.Range(0,options.Count)] : badflipperOptions[Random.Range(0,badflipperOptions.Count)];
+		int chosenPet = options.Count > 0? options[Random.Range(0,options.Count)] : unlockedOptions[Random.Range(0,unlockedOptions.Count)];
 		//shift register
 		for(int i = lastPets.prefs.Length - 1;i>=1;i--)
 		{
 			lastPets.prefs[i].SetValue(lastPets.prefs[i - 1].content,false);
 		}
-		lastPets.prefs[0].SetValue(wallpetFinal,false);
+		lastPets.prefs[0].SetValue(chosenPet,false);
 		
 		//floating bar
 		if(f_unlocks.content >= 30)
 		{
 			f_unlocks.SetValue(0,false);
 		}
-		if(Purchases.unlocked.prefs[wallpetFinal].content >= 0)
+		if(Purchases.unlocked.prefs[chosenPet].content >= 0)
 			f_unlocks.SetValue(f_unlocks.content + (Random.value < 0.5f ? 1 : 2),false);
 		
-		return wallpetFinal;
+		return chosenPet;
 	}	
 	
 	static PrefInt f_unlocks;
@@ -241,10 +241,10 @@ public class Dreamland : MonoBehaviour
 		}
 		for(int i = 0;i<eggGraphics.Length;i++)
 		{
-			int rund2 = Random.Range(0,options.Count);
-			selectedColors[i] = options[rund2];
-			eggGraphics[i].color = eggColors[options[rund2]];
-			options.RemoveAt(rund2);
+			int optionIndex = Random.Range(0,options.Count);
+			selectedColors[i] = options[optionIndex];
+			eggGraphics[i].color = eggColors[options[optionIndex]];
+			options.RemoveAt(optionIndex);
 		}
 	}
 }

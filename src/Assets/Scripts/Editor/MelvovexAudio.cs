@@ -209,7 +209,7 @@ public class MelvovexAudio : MonoBehaviour
 
         public void Receive(string _trigger, float _pan, float _volume, float _pitch)
         {
-            bool playAkready = false;
+            bool playAlready = false;
 
             bool triggerResume = !template.loop || instances.Count == 0 || instances[0].semaphore == 0;
             bool triggerCancel = false;
@@ -230,11 +230,11 @@ public class MelvovexAudio : MonoBehaviour
 
             if (triggerStart && triggerResume)
             {
-                playAkready = true;
+                playAlready = true;
                 StartSound(_pan, _volume, _pitch, _trigger);
             }
 
-            if (!playAkready && template.cancel && triggerCancel)
+            if (!playAlready && template.cancel && triggerCancel)
             {
                 for (int i = instances.Count - 1; i >= 0; i--)
                 {

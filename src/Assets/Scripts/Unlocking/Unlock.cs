@@ -160,14 +160,14 @@ public class Unlock : MonoBehaviour {
 		Character character = tempPet.GetComponent<Character>();
 
 
-		var renderer1 = tempPet.GetComponent<SpriteRenderer>();
-		renderer1.sortingOrder = renderer1.sortingOrder + 39;
+		var petRenderer = tempPet.GetComponent<SpriteRenderer>();
+		petRenderer.sortingOrder = petRenderer.sortingOrder + 39;
 
 		for (int i = 0; i < tempPet.childCount; i++) {
 
 			if (tempPet.GetChild(i).GetComponent<SpriteRenderer>() != null) {
-				var renderer2 = tempPet.GetChild(i).GetComponent<SpriteRenderer>();
-				renderer2.sortingOrder = renderer2.sortingOrder + 39;
+				var childRenderer = tempPet.GetChild(i).GetComponent<SpriteRenderer>();
+				childRenderer.sortingOrder = childRenderer.sortingOrder + 39;
 			}
 		}
 
@@ -196,20 +196,20 @@ public class Unlock : MonoBehaviour {
 	void ThrowCoins () {
 		collected = false;
 
-		List<GameObject> sequence = new List<GameObject>();
+		List<GameObject> coinItems = new List<GameObject>();
 		int rest = givenCoins;
 		while (rest > 0) {
 			int current = rest > 100 ? 1 : 0;
 			if (items[current].GetComponent<PinataItem>().value <= rest) {
-				sequence.Add(items[current]);
+				coinItems.Add(items[current]);
 				rest -= items[current].GetComponent<PinataItem>().value;
 			}
 		}
 
-		for(int i = 0; i < sequence.Count; i++) {
-			GameObject instance = Instantiate(sequence[i], UnityEngine.Random.insideUnitCircle * 2f, Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0f, 360f))) as GameObject;
-			instance.GetComponent<Rigidbody2D>().velocity = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0f, 360f)) * Vector3.up * UnityEngine.Random.Range(10f, 15f);
-			instance.GetComponent<SpriteRenderer>().sortingOrder = 31;
+		for(int i = 0; i < coinItems.Count; i++) {
+			GameObject coin = Instantiate(coinItems[i], UnityEngine.Random.insideUnitCircle * 2f, Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0f, 360f))) as GameObject;
+			coin.GetComponent<Rigidbody2D>().velocity = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0f, 360f)) * Vector3.up * UnityEngine.Random.Range(10f, 15f);
+			coin.GetComponent<SpriteRenderer>().sortingOrder = 31;
 
 			PinataItem.activeItems++;
 		}
@@ -227,11 +227,11 @@ public class Unlock : MonoBehaviour {
 
 		Physics2D.gravity = (Vector3)Input.acceleration.normalized * 9.8f;
 
-		Ray mousePos = Camera.main.ScreenPointToRay(Input.mousePosition);
+		Ray mouseRay = Camera.main.ScreenPointToRay(Input.mousePosition);
 		Plane floor = new Plane(Vector3.forward, Vector3.zero);
 		float dist = 0;
-		floor.Raycast(mousePos, out dist);
-		Vector3 interaction = mousePos.GetPoint(dist);
+		floor.Raycast(mouseRay, out dist);
+		Vector3 interaction = mouseRay.GetPoint(dist);
 
 		if (Input.GetMouseButton(0)) {
 			cursor.transform.position = interaction;
@@ -445,14 +445,14 @@ public class Unlock : MonoBehaviour {
 
 		AnalyticsUn.OpenEgg(sequence.petGiven, sequence.newpet, false);
 
-		int random = _color;
-		if (sequence.origin != Sequence.Origin.Miimoland || random < 0) {
-			random = UnityEngine.Random.Range(0, 4);
-			if (random == Overveil.lastClouds) random = (random + 1) % 4;
+		int color = _color;
+		if (sequence.origin != Sequence.Origin.Miimoland || color < 0) {
+			color = UnityEngine.Random.Range(0, 4);
+			if (color == Overveil.lastClouds) color = (color + 1) % 4;
 		}
-		Overveil.lastClouds = random;
-		thisColorize.ColorizeEggs(random);
-		openEgg.GetChild(0).GetComponent<SpriteRenderer>().color = eggColors[random];
+		Overveil.lastClouds = color;
+		thisColorize.ColorizeEggs(color);
+		openEgg.GetChild(0).GetComponent<SpriteRenderer>().color = eggColors[color];
 		openEgg.gameObject.SetActive(true);
 		openSequence = (sequence.origin == Sequence.Origin.Miimoland) ? 3f : 2.1f;
 
@@ -460,9 +460,9 @@ public class Unlock : MonoBehaviour {
 		startPosition = openEgg.position;
 		openEgg.localScale = Vector3.one * ((sequence.origin == Sequence.Origin.Miimoland) ? 1 : 3);
 
-		endColor = backColors[random];
+		endColor = backColors[color];
 
-		startColor = new Color(backColors[random].r, backColors[random].g, backColors[random].b, (sequence.origin == Sequence.Origin.Miimoland) ? 0 : 1);
+		startColor = new Color(backColors[color].r, backColors[color].g, backColors[color].b, (sequence.origin == Sequence.Origin.Miimoland) ? 0 : 1);
 		openBackground.color = startColor;
 		openBackground.gameObject.SetActive(true);
 		thisColorize.ColorizeEggs(startColor.a);

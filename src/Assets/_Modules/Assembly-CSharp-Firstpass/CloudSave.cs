@@ -117,10 +117,10 @@ public static class CloudSave {
 				}
 			)
 		);
-		AS_CoroutineCaller _caller2 = AS_CoroutineCaller.Create();
-		deadCaller = _caller2;
-		_caller2.StartCoroutine(
-			DeadTrigger(_caller2)
+		AS_CoroutineCaller _deadCaller = AS_CoroutineCaller.Create();
+		deadCaller = _deadCaller;
+		_deadCaller.StartCoroutine(
+			DeadTrigger(_deadCaller)
 		);
 
 	}

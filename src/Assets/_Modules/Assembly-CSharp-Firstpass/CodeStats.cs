@@ -25,12 +25,12 @@ public static class CodeStats {
 		Code.instance.Success();
 	}
 	public static void Failure (string _message) {
-		int kode = 0;
-		if(_message.Contains("this device"))kode = 1;
-		else if(_message.Contains("longer available"))kode = 2;
+		int error = 0;
+		if(_message.Contains("this device"))error = 1;
+		else if(_message.Contains("longer available"))error = 2;
 		
 		Debug.Log("CODE FAILURE: " + _message);
-		Code.instance.Failure(kode);
+		Code.instance.Failure(error);
 	}
 	
 	static List<int> ProcessCode (string _code) {
