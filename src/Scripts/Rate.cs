@@ -25,8 +25,7 @@ public class Rate : MonoBehaviour
 	public static bool Check(System.Action _endAction=null)
 	{
 		endAction = _endAction;
-		bool prepare = false;
-		prepare = lastRate && !rated.content;
+		bool prepare = lastRate && !rated.content;
 		if(prepare)
 		{
 			if(Scenario.instance.background!=Scenario.instance.normalBackground)

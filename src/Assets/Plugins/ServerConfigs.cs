@@ -198,8 +198,7 @@ public class OnlineConfig
 		{
 			try
 			{
-				int val = int.Parse(values[_id]);
-				return val;
+				return int.Parse(values[_id]);
 			}
 			catch
 			{

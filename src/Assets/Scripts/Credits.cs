@@ -101,8 +101,7 @@ public class Credits : MonoBehaviour
 		}
 		if (this.reset > 0)
 		{
-			int num = this.reset;
-			this.reset = num - 1;
+			this.reset--;
 			if (this.reset == 0)
 			{
 				this.sRect.verticalNormalizedPosition = 0f;
@@ -128,8 +127,7 @@ public class Credits : MonoBehaviour
 			}
 			else
 			{
-				RectTransform content = this.sRect.content;
-				content.anchoredPosition3D = content.anchoredPosition3D + Vector3.up * Time.deltaTime * 30f;
+				this.sRect.content.anchoredPosition3D += Vector3.up * Time.deltaTime * 30f;
 				this.sRect.verticalNormalizedPosition = Mathf.Clamp01(this.sRect.verticalNormalizedPosition);
 				if (this.sRect.verticalNormalizedPosition <= 0f)
 				{

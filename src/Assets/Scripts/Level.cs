@@ -529,9 +529,7 @@ public class Level{
 
 	public float GetHeight(){
 		
-		float s = Control.instance.jumpSequence;
-
-		return Mathf.Lerp(Scenario.CursorHeight(cursor), Scenario.CursorHeight(cursor+1), s) + Control.instance.startOffset;
+		return Mathf.Lerp(Scenario.CursorHeight(cursor), Scenario.CursorHeight(cursor+1), Control.instance.jumpSequence) + Control.instance.startOffset;
 	}
 
 	public bool Move(float _rProp, float _prop){

@@ -112,9 +112,7 @@ public static class NotifHH {
 		System.DateTime someDay = first.AddDays(_days);
 		
 		System.TimeSpan diff = someDay - System.DateTime.Now;
-		int secondsLocal = (int)diff.TotalSeconds;
-		
-		return secondsLocal;
+		return (int)diff.TotalSeconds;
 	}
 
 	private static int ScheduleDay(int _days){

@@ -193,7 +193,7 @@ public class Step
 		Poolice_Instance pii = Poolice.instance.SpawnFull(item, GetPos(false));
 		instance = pii.instance;
 		pinstance = pii.stepInstance;
-		Vector3 posr = GetPos(false);
+		GetPos(false);
 		instance.transform.SetParent(Scenario.instance.transform, true);
 		pinstance.orig = this;
 		if (pickup != Pickup.None) {

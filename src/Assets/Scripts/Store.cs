@@ -254,8 +254,7 @@ public class Store : MonoBehaviour
 				pets.Add(p);
 				if (pets[i].spriteRenderer != null)
 				{
-					Vector3 s = Vector3.one * size * 0.975f;
-					pets[i].spriteRenderer.transform.localScale = s;
+					pets[i].spriteRenderer.transform.localScale = Vector3.one * size * 0.975f;
 				}
 				pets[i].transform.position = new Vector3((i - currentPos) * 2f, height, transform.position.z);
 			}

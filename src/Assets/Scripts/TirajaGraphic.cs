@@ -19,8 +19,7 @@ public class TirajaGraphic : MonoBehaviour
     float GetTirajaProg()
     {
         float prog = (Time.time % swapTime) / swapTime;
-        float progSubstitute = prog < 0.5f ? 1 : 0;
-        return progSubstitute;
+        return prog < 0.5f ? 1 : 0;
     }
 
     //Colorir teste graficamente

@@ -43,11 +43,9 @@ public static class GiftSystem {
 	}
 
 	public static string TimeLeftText() {
-		string text = string.Empty;
 		int[] time = DifTime();
 
-		text = (time[2] + (time[1] + 1) / 60).ToString("0") + "H " + ((time[1] + 1) % 60).ToString("00") + "M";
-		return text;
+		return (time[2] + (time[1] + 1) / 60).ToString("0") + "H " + ((time[1] + 1) % 60).ToString("00") + "M";
 	}
 
     public static int DifSeconds() {
@@ -63,8 +61,6 @@ public static class GiftSystem {
     public static long NowSeconds() {
 		System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 		System.TimeSpan span = (System.DateTime.Now.ToUniversalTime() - epochStart);
-		long raw = (long)span.TotalSeconds;
-
-		return raw;
+		return (long)span.TotalSeconds;
     }
 }

@@ -60,7 +60,7 @@ public class CloudSequencePopup : MonoBehaviour
 		if (!CloudSequencePopup.registered)
 		{
 			CloudSequencePopup.registered = true;
-			CloudSave.RegisterActionEnd(new Action<bool>(CloudSequencePopup.SyncResult));
+			CloudSave.RegisterActionEnd(CloudSequencePopup.SyncResult);
 		}
 		CloudSequencePopup.popupActive = true;
 		CloudSequencePopup.Show();

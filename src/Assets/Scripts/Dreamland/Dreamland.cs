@@ -31,8 +31,7 @@ public class Dreamland : MonoBehaviour
 	{
 		get
 		{
-			int res = System.DateTime.Now.Month;
-			return res == 10;
+			return System.DateTime.Now.Month == 10;
 		}
 	}
 	

@@ -225,7 +225,7 @@ public class Unlock : MonoBehaviour {
 			if (cdCursor == 0) cursor.gameObject.SetActive(false);
 		}
 
-		Physics2D.gravity = (Vector3)Input.acceleration.normalized * 9.8f;
+		Physics2D.gravity = Input.acceleration.normalized * 9.8f;
 
 		Ray mouseRay = Camera.main.ScreenPointToRay(Input.mousePosition);
 		Plane floor = new Plane(Vector3.forward, Vector3.zero);
@@ -242,10 +242,7 @@ public class Unlock : MonoBehaviour {
 
 	public void Pick (PinataItem _item) {
 		int prevActive = PinataItem.activeItems;
-		int itemValue = 0;
-
-		PinataItem item = _item;
-		itemValue += item.value;
+		int itemValue = _item.value;
 		Destroy(_item.gameObject);
 		PinataItem.activeItems--;
 
