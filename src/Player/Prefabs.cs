@@ -29,7 +29,7 @@ public static partial class Scene
 		{
 			Reg("scenarios/" + backs[i], Back(backs[i], false));
 			ShareScenario s = Add<ShareScenario>(Go(backs[i], PR));
-			s.backColor = s.bannerColor = Colors(26)[i];
+			s.backColor = s.bannerColor = Colors(backs.Length)[i];
 			Reg("share/" + backs[i], s.gameObject);
 		}
 		pool = new GameObject[] { Step<StepInstance>("solid"), Step<StepInstance>("cloud"), Step<StepInstance>("spike"), Step<StepInstance_Broken>("break"),

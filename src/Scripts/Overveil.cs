@@ -122,14 +122,14 @@ public class Overveil : MonoBehaviour
 					}
 				}
 			}
-			else if(time<2.5f)
+			else if(time<totalTime)
 			{
 				allowed = false;
 				OutAnim((time-inTime-interTime)/outTime);
 			}
 			else
 			{
-				if(oldtime<=2.5f)
+				if(oldtime<=totalTime)
 				{
 					OutAnim(1);
 				}

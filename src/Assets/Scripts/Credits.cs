@@ -122,7 +122,7 @@ public class Credits : MonoBehaviour
 		{
 			if (this.hideSpace.preferredHeight > 0f)
 			{
-				this.hideSpace.preferredHeight = Mathf.Clamp(this.hideSpace.preferredHeight - Time.deltaTime * 30f, 0f, 3.40282347E+38f);
+				this.hideSpace.preferredHeight = Mathf.Clamp(this.hideSpace.preferredHeight - Time.deltaTime * 30f, 0f, float.MaxValue);
 				this.cgroup.interactable = true;
 			}
 			else

@@ -104,8 +104,8 @@ public class Store : MonoBehaviour
 		transform.parent.gameObject.SetActive(false);
 		holder.SetActive(false);
 	}
-	float currentPos { get { return lePos / 2f; } set { lePos = value * 2f; } }
-	float maxPos { get { return (order.Count - 1) * 2f; } }
+	float currentPos { get { return lePos / sep; } set { lePos = value * sep; } }
+	float maxPos { get { return (order.Count - 1) * sep; } }
 	int realIndex { get { return order[Mathf.Clamp(Mathf.RoundToInt(currentPos), 0, order.Count - 1)]; } }
 	float size = 1f;
 	public Sprite keeper;
@@ -113,7 +113,7 @@ public class Store : MonoBehaviour
 	public void Initiate()
 	{
 		instance = this;
-		lePos = 2f * Control.characterIndex.content;
+		lePos = sep * Control.characterIndex.content;
 		Make(false);
 	}
 
@@ -256,7 +256,7 @@ public class Store : MonoBehaviour
 				{
 					pets[i].spriteRenderer.transform.localScale = Vector3.one * size * 0.975f;
 				}
-				pets[i].transform.position = new Vector3((i - currentPos) * 2f, height, transform.position.z);
+				pets[i].transform.position = new Vector3((i - currentPos) * sep, height, transform.position.z);
 			}
 			StoreMiimoControl.order = new List<StoreMiimoControl>();
 			int min = currentIndex, max = currentIndex + 1;
@@ -281,7 +281,7 @@ public class Store : MonoBehaviour
 		{
 			bool check = pets[i].unlocked >= 0;
 			unlocked += check && !pets[i].random ? 1 : 0;
-			Vector3 p = new Vector3((i - currentPos) * 2f, height, 0f) + pets[i].offset;
+			Vector3 p = new Vector3((i - currentPos) * sep, height, 0f) + pets[i].offset;
 			Vector3 off = new Vector3(0f, height, height) + pets[i].offset;
 			float l = Mathf.InverseLerp(
 				currentIndex == i ? 0.975f * size : 2.25f * size,

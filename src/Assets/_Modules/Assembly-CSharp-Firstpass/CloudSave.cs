@@ -25,7 +25,7 @@ public static class CloudSave {
 		if(Overveil.allowed || Options.instance != null){
 			Check(true);
 		}else{
-			lastTime = -900f;
+			lastTime = -interTime;
 		}
 	}
 	
